@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using System;
+public class ExcelConfig
+{
+    static private Dictionary<int, string> rowIdToExportType = new Dictionary<int, string>();
+    static private Dictionary<string, int> exportTypeToRowId = new Dictionary<string, int>();
+
+    static private Dictionary<string, string> dicAcronymToFullWorld = new Dictionary<string, string>();
+    static private Dictionary<string, string> dicFullWorldToAcronym = new Dictionary<string, string>();
+
+    //当前的语言模式
+    static string _szLanguage = "cs";
+    static string _szDbName = "error";
+    public static string szLanguage
+    {
+        get
+        {
+            return _szLanguage;
+        }
+    }
+
+    public static string szDBName
+    {
+        get
+        {
+            return _szDbName;
+        }
+    }
+
+    static bool _bAppedData = false;
+    public static bool bAppedData
+    {
+        get
+        {
+            return _bAppedData;
+        }
+        set
+        {
+            _bAppedData = value;
+        }
+    }
+    
+    public static string GetCurrentFile()
+    {
+        return szCurrentFileName;
+    }
+    static private FilterObject _pCurrentFilterObject;
+    static string szCurrentFileName = "";
+    
+    public static bool SetupExportType(string szType)
+    {
+        _pCurrentFilterObject = new FilterObject(szType);
+        return true;
+    }
+
+    public static bool isExport(string szFilter)
+    {
+        return _pCurrentFilterObject.isExport(szFilter);
+    }
+
+    static public bool isRegistedFilter(string szFilter)
+    {
+        return dicAcronymToFullWorld.ContainsKey(szFilter) || dicFullWorldToAcronym.ContainsKey(szFilter);
+    }
+   
+    public static string CurrentExportType
+    {
+        get { return _pCurrentFilterObject.CurrentExportType; }
+    }
+    static string getCellString(NPOI.SS.UserModel.IRow pRow, int nCell)
+    {
+        NPOI.SS.UserModel.ICell v = pRow.GetCell(nCell);
+        if (v == null)
+            return null;
+        string result = v.ToString();
+        if (result == null || result.Length == 0)
+            return null;
+      
+        return result;
+    }
+    static bool readExportContent(NPOI.SS.UserModel.IRow pRow)
+    {
+        System.Collections.Generic.List<NPOI.SS.UserModel.ICell> listContent = pRow.Cells;
+
+         if (listContent.Count < 4)
+            return true;
+
+         string tableName = getCellString(pRow, 0);
+        
+         string szClassName = getCellString(pRow, 1);
+         if (tableName == null || szClassName == null)
+             return true;
+
+
+         for (int i = 2; i < listContent.Count; i++)
+         {
+             NPOI.SS.UserModel.ICell v = listContent[i];
+             if (v != null && v.ToString() == "1")
+             {
+                 if (!RegistTableToCurrentExport(v.ColumnIndex, szCurrentFileName, tableName, szClassName))
+                 {
+                     return false;
+                 }
+             }
+         }
+        return true;
+    }
+
+    static bool readExportHead(NPOI.SS.UserModel.IRow pRow)
+    {
+        System.Collections.Generic.List<NPOI.SS.UserModel.ICell> listHead = pRow.Cells;
+        if (listHead == null || listHead.Count < 1)
+        {
+            Debugger.LogError(szCurrentFileName + "第一行用于配置导出类型名称 例如[server]");
+            return false;
+        }
+        for(int i=2;i<listHead.Count;++i)
+        {
+            string szContent = listHead[i].ToString();
+            if ( szContent== null || szContent.Length==0)
+            {
+                continue;
+            }
+            if(szContent.StartsWith("[") && szContent.EndsWith("]"))
+            {
+                string szKey = szContent.Substring(1, szContent.Length - 2);
+                string [] szKeyAndAcronym = szKey.Split(':');
+                if (szKeyAndAcronym.Length != 2)
+                {
+                    Debugger.LogError(szCurrentFileName + "读取表的总导出配置失败,key没有配置缩写(例如:[server:s])" + szKey + " 或者超过一个分号");
+                    return false;
+                }
+
+                string szAcr = szKeyAndAcronym[0];
+                string szWorld = szKeyAndAcronym[1];
+                if(exportTypeToRowId.ContainsKey(szAcr))
+                {
+                    Debugger.LogError(szCurrentFileName + "读取第一行配置失败,出现了重复配置的key:" + szAcr);
+                    return false;
+                }
+                else
+                {
+                    rowIdToExportType.Add(i, szAcr);
+                    exportTypeToRowId.Add(szAcr, i);
+                    dicAcronymToFullWorld.Add(szAcr, szWorld);
+                    dicFullWorldToAcronym.Add(szWorld, szAcr);
+                    _pCurrentFilterObject.RegistFilter(szAcr, szWorld);
+                }
+            }
+        }
+        return true;
+    }
+    internal static void SetupDBName(string szDbName)
+    {
+        _szDbName = szDbName; 
+    }
+
+    internal static void SetLanguage(string szLanguage)
+    {
+        _szLanguage = szLanguage;
+    }
+
+    static public FilterObject ListFinalExportSheet
+    {
+        get
+        {
+            return _pCurrentFilterObject;
+        }
+    }
+
+    static bool RegistTableToCurrentExport(int nRowId, string szExcelFileName,string szSheetName, string szClassName)
+    {
+       if( !rowIdToExportType.ContainsKey(nRowId))
+       {
+       Console.WriteLine("读取文件" + szExcelFileName +"数据:" +szSheetName + " 并没有设置导出组,跳过该数据." );
+           return true;
+       }
+       string szExportType = rowIdToExportType[nRowId]; 
+     
+       if(!_pCurrentFilterObject.IsExport(szExportType))
+            return true;
+
+       return _pCurrentFilterObject.RegistSheet(szExcelFileName,szSheetName, szClassName);
+    }
+}

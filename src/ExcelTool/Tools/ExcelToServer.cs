@@ -1,0 +1,74 @@
+using System;
+
+using System.Data;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+ 
+/// <summary>
+/// 解析excel --》table生成结构体--》生成逻辑集合
+/// 处理逻辑: 读excel标记为导出（） -》 解析exce
+
+
+/// table = new table解析表名
+/// excel中每一列 = map(i,new 类型)--》物理类型
+/// 注释用作生成文档
+/// 
+/// CreareList();
+/// </summary>
+/// 
+public class ExcelToServer
+{
+    static string SendToServer(string szIp, string szCommand, int nNum,string szData)
+    {
+        string szPostData = string.Format("command={0}&num={1}&data={2}", szCommand, nNum, szData);
+        string re =  HttpUploader.SendToServer(szIp,szPostData);
+        return re;
+    }
+
+    static void WaitServerProcess(string szIp, string szTableName)
+    {
+        Debugger.WriteColorLine(ConsoleColor.Green, string.Format("\nWaitServerProcess({0}) :" ,szTableName));
+        Console.Write("progress:");
+        int top = Console.CursorTop;
+        int left = Console.CursorLeft;
+        string szResult = SendToServer(szIp, "GetUpdateProgress", 0,szTableName );
+        MicroDB.Instance.Reload(szResult);
+        string err = MicroDB.Instance.GetValue("error");
+        string currentStep = MicroDB.Instance.GetValue("currentStep");
+        string totalStep = MicroDB.Instance.GetValue("totalStep");
+        string errStr = MicroDB.Instance.GetValue("errorStr");
+        if (err.Length == 0 || currentStep.Length == 0 || totalStep.Length == 0)
+        {
+            Debugger.LogError("GetUpdateProgress 返回的格式错误>" + szResult);
+            return;
+        }
+        int error = int.Parse(err);
+        int step = int.Parse(currentStep);
+        int total = int.Parse(totalStep);
+
+        while (error == 0 && step < total)
+        {
+            Thread.Sleep(200);
+
+            szResult = SendToServer(szIp, "GetUpdateProgress", 0,szTableName);
+            MicroDB.Instance.Reload(szResult);
+            err = MicroDB.Instance.GetValue("error");
+            currentStep = MicroDB.Instance.GetValue("currentStep");
+            totalStep = MicroDB.Instance.GetValue("totalStep");
+            errStr = MicroDB.Instance.GetValue("errorStr");
+            if (err.Length == 0 || currentStep.Length == 0 || totalStep.Length == 0)
+            {
+                Debugger.LogError("GetUpdateProgress 返回的格式错误>" + szResult);
+                return;
+            }
+            error = int.Parse(err);
+            step = int.Parse(currentStep);
+            total = int.Parse(totalStep);
+            Console.SetCursorPosition(left, top);
+       
+            Console.Write(string.Format("{0}/{1}", step, total));
+        }
+    }
+
+}
