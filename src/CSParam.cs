@@ -1,4 +1,4 @@
-public class CSParam : BaseParam
+public partial class CSParam : BaseParam
 {
 
 

@@ -1,7 +1,7 @@
 using System.Text;
 
 
-public class CSParam : BaseParam
+public partial class CSParam : BaseParam
 {
     public CSParam()
     {

@@ -70,6 +70,24 @@ public partial class ExcelToJsonWorker : ExcelReader
 
 
     /// <summary>
+    /// 导出一个sheet, 文件名为修正后的类名
+    /// </summary>
+    bool ConvertToJson(ISheet pSheet, string szClassName, bool bSingleFile)
+    {
+        m_listRecords.Clear();
+        dicRecord.Clear();
+        if (!ConvertToData(pSheet, szClassName))
+            return false;
+
+        string szJson = CreateJsonHead() + string.Join(",\r\n", m_listRecords) + CreateJsonTail();
+        string szName = StringTool.FixName(szClassName);
+        if (!bSingleFile)
+            return SaveToFile(szName, szJson);
+        JsonFilePack.pushFile(szName, szJson);
+        return true;
+    }
+
+    /// <summary>
     /// 保存文件到目标硬盘
     /// </summary>
     /// <param name="szSheetName"></param>

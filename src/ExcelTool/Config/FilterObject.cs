@@ -101,6 +101,8 @@ public class ExcelConfig
                  {
                      return false;
                  }
+                 if (_pCurrentFilterObject.AllSheet().ContainsKey(tableName))
+                     break;  // 该表已经注册,其他导出组不再重复注册
              }
          }
         return true;
@@ -150,6 +152,35 @@ public class ExcelConfig
         }
         return true;
     }
+    /// <summary>
+    /// 读取一个excel文件的main表: 第一行是导出组, 之后每行是一个导出的表
+    /// </summary>
+    public static bool LoadConfig(NPOI.XSSF.UserModel.XSSFWorkbook pWorkbook, string szFileName)
+    {
+        szCurrentFileName = szFileName;
+        rowIdToExportType.Clear();
+        exportTypeToRowId.Clear();
+        dicAcronymToFullWorld.Clear();
+        dicFullWorldToAcronym.Clear();
+        _pCurrentFilterObject.Clear();
+
+        NPOI.SS.UserModel.ISheet pSheet = pWorkbook.GetSheet("main");
+        if (pSheet == null)
+        {
+            Debugger.LogError(szFileName + "没有找到main表,main表用于配置导出类型和导出的表");
+            return false;
+        }
+        for (int i = 0; i <= pSheet.LastRowNum; ++i)
+        {
+            NPOI.SS.UserModel.IRow pRow = pSheet.GetRow(i);
+            if (pRow == null)
+                continue;
+            if (!(i == 0 ? readExportHead(pRow) : readExportContent(pRow)))
+                return false;
+        }
+        return true;
+    }
+
     internal static void SetupDBName(string szDbName)
     {
         _szDbName = szDbName; 

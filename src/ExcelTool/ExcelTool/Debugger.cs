@@ -2,13 +2,8 @@ using System;
 using NPOI.HSSF.UserModel;
 using System.Windows.Forms;
 
-public class Debugger
+public partial class Debugger
 {
-    public static void LogError(string szLog)
-    {
-        MessageBox.Show(szLog);
-    }
-
     public static void WriteColorLine(ConsoleColor color, string str) 
     {
         ConsoleColor cc = Console.ForegroundColor;

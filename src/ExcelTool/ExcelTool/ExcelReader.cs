@@ -95,6 +95,49 @@ public partial class ExcelReader
         }
 	}
     #region 加载表头部分
+    /// <summary>
+    /// 注册sheet对应的表, 读取前四行:字段名,类型,过滤器,注释
+    /// </summary>
+    public bool LoadHeader(ISheet pSheet, string szClassName)
+    {
+        m_szTabelName = szClassName;
+        m_pCurrentTable = TableLib.Inst.RegistTabel(pSheet.SheetName, szClassName, m_szPath);
+        if (null == m_pCurrentTable)
+            return false;
+        // 多目录配置时同一个类会再次读取表头
+        m_pCurrentTable.m_dicFieldContainer.Clear();
+        m_pCurrentTable.m_dicFieldsName.Clear();
+        for (int i = 0; i < 4; ++i)
+        {
+            IRow pRow = pSheet.GetRow(i);
+            if (null == pRow || false == ReadLine(i, pRow))
+            {
+                Debugger.LogError("导出文件:" + m_szPath + "表:" + pSheet.SheetName + "第" + i + "行读取失败");
+                return false;
+            }
+        }
+        CFiledType pKey = m_pCurrentTable.GetOutKeyParam();
+        if (null != pKey)
+            m_pCurrentTable.SetupKeyColoum(pKey.m_nID);
+        return true;
+    }
+
+    /// <summary>
+    /// 读取表头以及所有数据行
+    /// </summary>
+    public bool ConvertToData(ISheet pSheet, string szClassName)
+    {
+        if (false == LoadHeader(pSheet, szClassName))
+            return false;
+        for (int i = 4; i <= pSheet.LastRowNum; ++i)
+        {
+            IRow pRow = pSheet.GetRow(i);
+            if (null != pRow && false == ReadLine(i, pRow))
+                return false;
+        }
+        return true;
+    }
+
     protected bool ReadLine(int nLine, IRow pRow)
     {
         switch (nLine)

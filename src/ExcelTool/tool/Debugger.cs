@@ -8,7 +8,7 @@ public enum LogLevel
     FatalError,    
 }
 
-public class Debugger
+public partial class Debugger
 {
     public static void LogError(string szMsg)
     {
