@@ -45,7 +45,7 @@ public class CSManagerCreater
         string szData = "";
         for (var i = 0; i < m_listTables.Count; ++i)
         {
-            string pTable = m_listTables[i];
+            string pTable = StringTool.FixName(m_listTables[i]);
 
             CSParam pKeyParam = CSCreater.GetKeyParam(pTable);
 
@@ -69,7 +69,7 @@ public class CSManagerCreater
 
         for (var i = 0; i < m_listTables.Count; ++i)
         {
-            szData += string.Format("\t\t{0}.ReadData(GetReader({0}.GetSql()));\n", m_listTables[i]);
+            szData += string.Format("\t\t{0}.ReadData(GetReader({0}.GetSql()));\n", StringTool.FixName(m_listTables[i]));
         }
         szData += "\t}\n";
         return szData;

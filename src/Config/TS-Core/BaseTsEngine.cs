@@ -29,7 +29,7 @@ public class BaseTsEngine
 
         for (int i = 0; i < m_listTables.Count; i++)
         {
-            string szClassName = m_listTables[i];
+            string szClassName = StringTool.FixName(m_listTables[i]);
             szData +="import "+ szClassName + " from \"./" +szClassName+ "\";\r\n";
         }
         //class
@@ -46,7 +46,7 @@ public class BaseTsEngine
             // 注意这边的表并没有优化导出大小写
             szData += string.Format("      ConfigLoader.LoadConfig(\"{0}.json\",Laya.Handler.create({1}, {1}.ReadData));\r\n",
                 StringTool.FixName(m_listTables[i]),
-                m_listTables[i]);
+                StringTool.FixName(m_listTables[i]));
             
         }
         szData += "      ConfigLoader.LoadAll(pHandle);\r\n    }\r\n";
