@@ -122,7 +122,7 @@ public class DBToExcel
             int kk = pField.m_nID;
             pRow.CreateCell(pField.m_nID).SetCellValue(pReader.GetString(pField.m_nID));
         }
-        else if (pField.GetDataType() == "int")
+        else if (string.Equals(pField.GetDataType(), "int", StringComparison.OrdinalIgnoreCase))
         {
             int n = pField.m_nID;
             pRow.CreateCell(pField.m_nID).SetCellValue(pReader.GetInt32(pField.m_nID));

@@ -178,7 +178,7 @@ public class ExcelToSql : ExcelReader
         }
         string szTableName = GetTableName(m_szTabelName);
 		m_szAllSql.Append("DROP TABLE IF EXISTS " + QuoteIdentifier(ExcelConfig.szDBName) + "." + QuoteIdentifier(szTableName) + ";" + "\n");
-		m_szAllSql.Append("CREATE TABLE " + QuoteIdentifier(szTableName) + " (");
+		m_szAllSql.Append("CREATE TABLE " + QuoteIdentifier(ExcelConfig.szDBName) + "." + QuoteIdentifier(szTableName) + " (");
         
         List<CFiledType> listFiled = m_pCurrentTable.FieldList;
 
