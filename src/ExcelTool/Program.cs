@@ -277,6 +277,20 @@ class Program
     /// </summary>
     static void ExportToServer()
     {
+        string dbname = cmdParser.GetParam("dbname");
+        if (dbname == null)
+            return;
+        string szServer = PropertyReader.GetProperty("server");
+        if (szServer.Length == 0)
+            return;
+        string szExcelPath = Environment.CurrentDirectory + "\\" + cmdParser.Excelpath;
+
+        Console.WriteLine("excel文件名称：" + szExcelPath);
+        Console.WriteLine("服务器地址：" + szServer);
+        if (ExcelToServer.ExportToServer(szExcelPath, szServer, dbname, cmdParser.Filter) == true)
+            Console.Write("导出文件成功。");
+        else
+            Console.Write("导出文件失败。");
     }
 
     ///   <summary>

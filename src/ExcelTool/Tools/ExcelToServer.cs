@@ -4,6 +4,8 @@ using System.Data;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
+using System.Collections.Generic;
+using System.Text;
  
 /// <summary>
 /// 解析excel --》table生成结构体--》生成逻辑集合
@@ -19,6 +21,27 @@ using System.Threading;
 /// 
 public class ExcelToServer
 {
+    /// <summary>
+    /// 把一个excel文件中每个导出表的sql发送到服务器, 并等待服务器处理完成
+    /// </summary>
+    public static bool ExportToServer(string szFileName, string szIp, string szDbName, string szExportGroup)
+    {
+        ExcelConfig.SetupDBName(szDbName);
+        ExcelConfig.SetupExportType(szExportGroup);
+
+        List<TableSqlCache> listSql = new ExcelToSql().CreateSql(szFileName);
+        if (listSql == null)
+            return false;
+        foreach (TableSqlCache TB in listSql)
+        {
+            string szData = HttpUploader.EncodeBase64(Encoding.UTF8, string.Concat(TB.listSql));
+            if (SendToServer(szIp, "UpdateTable", TB.listSql.Count, szData) == "sendToServerError")
+                return false;
+            WaitServerProcess(szIp, TB.szName);
+        }
+        return true;
+    }
+
     static string SendToServer(string szIp, string szCommand, int nNum,string szData)
     {
         string szPostData = string.Format("command={0}&num={1}&data={2}", szCommand, nNum, szData);
