@@ -16,6 +16,7 @@ public class CommandLineTests
             Assert.Contains("参数必须是k-v格式,目前是:output", pFolder.Run("cmd:to_json,excelpath:data,filter:server,output"));
             Assert.Contains("参数里必须有filter字段", pFolder.Run("cmd:to_json,excelpath:data"));
             Assert.Contains("找不到参数:sep", pFolder.Run("cmd:to_json,excelpath:data,filter:server,output:out"));
+            Assert.Contains("暂未支持同步所有文件", pFolder.Run("cmd:excel_to_server_all,excelpath:data,filter:server"));
         }
     }
 }
