@@ -41,13 +41,17 @@ public class JsonJobTests
         using (var pFolder = new WorkFolder())
         {
             pFolder.SampleWorkbooks();
-            string szOut = pFolder.Run("cmd:to_json_single,excelpath:data,filter:server+c,output:out,sep:;");
+            // the second folder holds class item too: it is read again and written last
+            pFolder.Workbook("data2/item.xlsx", WorkFolder.Sheet("main", "sheet|class|[server:s]|[c:client]", "item|item|0|1"),
+                WorkFolder.Sheet("item", "id|cli", "int|string,8", "key|client", "ID|C", "9|plum"));
+            string szOut = pFolder.Run("cmd:to_json_single,excelpath:data,excelpath2:data2,filter:server+c,output:out,sep:;");
             Assert.Contains("导出文件成功", szOut);
 
             JObject pAll = JObject.Parse(pFolder.Read("out/data-excel.json"));
-            Assert.Equal(new[] { "Item", "SkillInfo" }, pAll.Properties().Select(p => p.Name).OrderBy(n => n).ToArray());
-            Assert.Equal(new[] { "id", "name", "price", "cli" }, Names(pAll["Item"]));
-            Assert.Equal("1;apple;10;ca", Items(pAll["Item"])[0]);
+            Assert.Equal(new[] { "Hero", "Item", "SkillInfo" }, pAll.Properties().Select(p => p.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "id", "cli" }, Names(pAll["Item"]));
+            Assert.Equal(new[] { "9;plum" }, Items(pAll["Item"]));
+            Assert.Equal(new[] { "1;fire;1,2,3", "2;ice;4,5,6" }, Items(pAll["SkillInfo"]));
         }
     }
 
