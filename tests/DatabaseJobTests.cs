@@ -32,6 +32,9 @@ public class DatabaseJobTests
                 "INSERT INTO `game`.`t_excel_skill_info` VALUES (1,'fire','1,2,3');\n" +
                 "INSERT INTO `game`.`t_excel_skill_info` VALUES (2,'ice','4,5,6');\n",
                 pFolder.Read("sql/game.sql"));
+
+            Assert.Contains("导出文件成功", pFolder.Run(szArgs.Replace("excelpath:data", "excelpath:data2")));
+            Assert.EndsWith("INSERT INTO `game`.`t_excel_hero` VALUES (7,'ann','6','TRUE');\n", pFolder.Read("sql/game.sql"));
         }
     }
 

@@ -28,10 +28,11 @@ public class JsonJobTests
                 Directory.GetFiles(pFolder.PathOf("out")).Select(Path.GetFileName).OrderBy(n => n).ToArray());
             JObject pItem = JObject.Parse(pFolder.Read("out/Item.json"));
             Assert.Equal(new[] { "id", "name", "price" }, Names(pItem));
+            Assert.Equal("Name \"a\\b\"", (string)pItem["fields"][1]["comment"]);
             Assert.Equal(new[] { "1|apple|10", "2|it's \"pear\"|20" }, Items(pItem));
             JObject pSkill = JObject.Parse(pFolder.Read("out/SkillInfo.json"));
             Assert.Equal(new[] { "1|fire|1,2,3", "2|ice|4,5,6" }, Items(pSkill));
-            Assert.Equal(new[] { "7|ann" }, Items(JObject.Parse(pFolder.Read("out/Hero.json"))));
+            Assert.Equal(new[] { "7|ann|6|TRUE" }, Items(JObject.Parse(pFolder.Read("out/Hero.json"))));
         }
     }
 

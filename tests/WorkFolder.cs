@@ -31,7 +31,8 @@ public sealed class WorkFolder : IDisposable
     }
 
     /// <summary>
-    /// Each sheet is its name, then its rows with cells split by '|'; an empty cell is left out, a number is written as a number.
+    /// Each sheet is its name, then its rows with cells split by '|'; an empty cell is left out, a number is written as a number,
+    /// a cell starting with '=' as a formula whose result is stored as Excel does.
     /// </summary>
     public void Workbook(string szRelative, params string[][] arrSheets)
     {
@@ -56,32 +57,35 @@ public sealed class WorkFolder : IDisposable
                     double fValue;
                     if (arrCells[nCell].Length == 0)
                         continue;
-                    if (double.TryParse(arrCells[nCell], NumberStyles.Float, CultureInfo.InvariantCulture, out fValue))
+                    if (arrCells[nCell].StartsWith("="))
+                        pRow.CreateCell(nCell).SetCellFormula(arrCells[nCell].Substring(1));
+                    else if (double.TryParse(arrCells[nCell], NumberStyles.Float, CultureInfo.InvariantCulture, out fValue))
                         pRow.CreateCell(nCell).SetCellValue(fValue);
                     else
                         pRow.CreateCell(nCell).SetCellValue(arrCells[nCell]);
                 }
             }
         }
+        XSSFFormulaEvaluator.EvaluateAllFormulaCells(pBook);
         return pBook;
     }
 
     /// <summary>
     /// data/sub/items.xlsx: item (int key in column A) and skill_info (string key in column B), groups [server:s] and [c:client];
-    /// data2/hero.xlsx: hero, group server.
+    /// data2/hero.xlsx: hero, group server, under a main header whose columns A and B are blank; a blank comment and formula cells.
     /// </summary>
     public void SampleWorkbooks()
     {
         Workbook("data/sub/items.xlsx",
             Sheet("main", "sheet|class|[server:s]|[c:client]", "item|item|1|1", "skill|skill_info|1|1", "draft|draft|0|0"),
             Sheet("item", "id|name|price|#note|cli", "int|string,32|int|string,8|string,8", "key|all|s|all|client",
-                "ID|Name|Price|Note|Client", "1|apple|10|x|ca", "2|it's \"pear\"|20|y|cb", "|orphan|5|z|cc"),
+                "ID|Name \"a\\b\"|Price|Note|Client", "1|apple|10|x|ca", "2|it's \"pear\"|20|y|cb", "|orphan|5|z|cc"),
             Sheet("skill", "lv|code|levels", "int|string,16|int3,32", "all|key|s", "Level|Code|Levels",
                 "1|fire|1,2,3", "2|ice|4,5,6", "3||7,8,9"),
             Sheet("draft", "id", "int", "key", "ID", "1"));
         Workbook("data2/hero.xlsx",
-            Sheet("main", "sheet|class|[server:s]", "hero|hero|1|0"),
-            Sheet("hero", "id|name", "int|string,8", "key|s", "ID|Name", "7|ann"));
+            Sheet("main", "||[server:s]", "hero|hero|1|0"),
+            Sheet("hero", "id|name|lv|on", "int|string,8|string,8|string,8", "key|s|s|s", "ID||Lv|On", "7|ann|=2*3|=2>1"));
     }
 
     public static string[] Sheet(string szName, params string[] arrRows)

@@ -131,7 +131,7 @@ public partial class ExcelToJsonWorker : ExcelReader
         int m = 0;
         foreach (var item in _fieldList)
         {
-            string szNewString = string.Format("\t{{ \"id\":{0} , \"type\":\"{1}\" ,\"name\":\"{2}\",\"comment\":\"{3}\"}}", m, item.GetDataType(), item.m_szName, item.m_szComment);
+            string szNewString = string.Format("\t{{ \"id\":{0} , \"type\":\"{1}\" ,\"name\":{2},\"comment\":{3}}}", m, item.GetDataType(), Newtonsoft.Json.JsonConvert.ToString(item.m_szName), Newtonsoft.Json.JsonConvert.ToString(item.m_szComment));
             szClassStructor.Append(szNewString);
             if (m < nCount - 1)
             {
@@ -187,7 +187,7 @@ public partial class ExcelToJsonWorker : ExcelReader
                         if (pFieldType.m_szType == "int")
                             szRealData = pCell.NumericCellValue.ToString();
                         else
-                            szRealData = (pCell.StringCellValue);
+                            szRealData = pCell.CachedFormulaResultType == CellType.String ? pCell.StringCellValue : pCell.CachedFormulaResultType == CellType.Boolean ? (pCell.BooleanCellValue ? "TRUE" : "FALSE") : pCell.NumericCellValue.ToString();
                     }
                     else
                         szRealData = pCell.ToString().Replace("\"", "\\\"");

@@ -116,9 +116,9 @@ public class ExcelConfig
             Debugger.LogError(szCurrentFileName + "第一行用于配置导出类型名称 例如[server]");
             return false;
         }
-        for(int i=2;i<listHead.Count;++i)
+        for(int i=2;i<pRow.LastCellNum;++i)
         {
-            string szContent = listHead[i].ToString();
+            string szContent = getCellString(pRow, i);
             if ( szContent== null || szContent.Length==0)
             {
                 continue;

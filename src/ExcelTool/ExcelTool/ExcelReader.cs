@@ -220,7 +220,7 @@ public partial class ExcelReader
             if (false == type.IsExport)
                 continue;
             ICell cell = pRow.GetCell(type.m_nID);
-            type.SetupFieldComment(cell.ToString());
+            type.SetupFieldComment(cell == null ? "" : cell.ToString());
         }
         return true;
     }
