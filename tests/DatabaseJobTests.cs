@@ -47,7 +47,7 @@ public class DatabaseJobTests
             {
                 pConnection.Open();
                 IDbCommand pCommand = pConnection.CreateCommand();
-                pCommand.CommandText = "create table hero (id int, name string, lv INT); insert into hero values (1, 'ann', 3), (2, 'bob', 4);";
+                pCommand.CommandText = "create table hero (id int, [order] int, name string, lv INT); insert into hero values (1, 5, 'ann', 3), (2, 6, 'bob', 4);";
                 pCommand.ExecuteNonQuery();
             }
             Assert.Contains("导出文件成功", pFolder.Run("cmd:tabel_to_excel,excelpath:hero.xlsx,filter:server,dbpath:game.db,tabelname:hero"));
@@ -64,6 +64,10 @@ public class DatabaseJobTests
                     Assert.Equal(nRow, pRow.GetCell(2).NumericCellValue);
                 }
             }
+
+            // a second export in the same process opens the database again
+            Assert.True(DBToExcel.ExportToExcel(pFolder.PathOf("game.db"), "hero", pFolder.PathOf("first.xlsx")));
+            Assert.True(DBToExcel.ExportToExcel(pFolder.PathOf("game.db"), "hero", pFolder.PathOf("second.xlsx")));
 
             string szMissing = pFolder.Run("cmd:tabel_to_excel,excelpath:none.xlsx,filter:server,dbpath:game.db,tabelname:villain");
             Assert.Contains("没有找到表：villain", szMissing);

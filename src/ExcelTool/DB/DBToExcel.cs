@@ -15,11 +15,19 @@ public class DBToExcel
     static XSSFWorkbook hssfworkbook;   
 	public static  bool ExportToExcel(string szDBFile, string szTabelName,string szExcelFile)
 	{
+        dbAccess pLastDB = DBManager.Instance.GetDB(m_nDBID);
+        if (null != pLastDB)   // 关闭上一次导出打开的库
+        {
+            pLastDB.CloseDB();
+            DBManager.Instance.db_map.Remove(m_nDBID);
+        }
         if(false == DBManager.Instance.LoadDb(m_nDBID, szDBFile))
             return false;
         dbAccess pDB =  DBManager.Instance.GetConnect(m_nDBID);
         string sql = string.Format( "SELECT COUNT(*) FROM sqlite_master where type='table' and name='{0}'" , szTabelName.Replace("'", "''"));
         IDataReader reader = DBManager.Instance.DoSql(pDB, sql);
+        if (null == reader)
+            return false;
         if (false == reader.Read() || Convert.ToInt64(reader.GetValue(0)) == 0)
         {
             Console.WriteLine("没有找到表："+szTabelName);
@@ -109,23 +117,23 @@ public class DBToExcel
             IRow pRow = sheet.CreateRow(nLine);
             for (int i = 0; i < listFields.Count; ++i)
             {
-                PushData(sheet, pRow, nLine, reader, listFields[i]);
+                PushData(sheet, pRow, nLine, i, reader, listFields[i]);
             }
             nLine++;
         }
     }
 
-    static void PushData(ISheet sheet, IRow pRow, int nLine, IDataReader pReader, CFiledType pField)
+    static void PushData(ISheet sheet, IRow pRow, int nLine, int nCell, IDataReader pReader, CFiledType pField)
     {
         if (pField.GetDataType() == "string")
         {
             int kk = pField.m_nID;
-            pRow.CreateCell(pField.m_nID).SetCellValue(pReader.GetString(pField.m_nID));
+            pRow.CreateCell(nCell).SetCellValue(pReader.GetString(pField.m_nID));
         }
         else if (string.Equals(pField.GetDataType(), "int", StringComparison.OrdinalIgnoreCase))
         {
             int n = pField.m_nID;
-            pRow.CreateCell(pField.m_nID).SetCellValue(pReader.GetInt32(pField.m_nID));
+            pRow.CreateCell(nCell).SetCellValue(pReader.GetInt32(pField.m_nID));
         }
     }
 
