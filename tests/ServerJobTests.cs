@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -55,6 +56,50 @@ public class ServerJobTests
                 {
                     pServer.Kill();
                 }
+            }
+        }
+    }
+
+    [Fact]
+    public void ExcelToServer_FailsWhenTheServerIsDownOrReportsAnError()
+    {
+        int nPort = FreePort();
+        using (var pFolder = new WorkFolder("debug=false\r\nserver=http://127.0.0.1:" + nPort + "/WsGateWay/UpdateSqlite?\r\n"))
+        {
+            pFolder.SampleWorkbooks();
+            string szArgs = "cmd:excel_to_server,excelpath:data/sub/items.xlsx,filter:server,dbname:game";
+            string szDown = pFolder.Run(szArgs);
+            Assert.Contains("SendToServer error!", szDown);
+            Assert.EndsWith("导出文件失败。", szDown);
+
+            // a server that fails every table
+            HttpListener pListener = new HttpListener();
+            pListener.Prefixes.Add("http://127.0.0.1:" + nPort + "/");
+            pListener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext pContext = pListener.GetContext();
+                        byte[] arrAnswer = Encoding.UTF8.GetBytes("error=1&currentStep=0&totalStep=2&errorStr=no such table");
+                        pContext.Response.OutputStream.Write(arrAnswer, 0, arrAnswer.Length);
+                        pContext.Response.Close();
+                    }
+                }
+                catch (Exception) { }   // stopped
+            }) { IsBackground = true }.Start();
+            try
+            {
+                string szOut = pFolder.Run(szArgs);
+                Assert.Contains("服务器处理item失败:no such table", szOut);
+                Assert.DoesNotContain("WaitServerProcess(skill)", szOut);
+                Assert.EndsWith("导出文件失败。", szOut);
+            }
+            finally
+            {
+                pListener.Stop();
             }
         }
     }

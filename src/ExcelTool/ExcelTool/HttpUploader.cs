@@ -32,15 +32,14 @@ public class HttpUploader
 
 		request.ContentLength = postBytes.Length;
 
-		using (Stream requestStream = request.GetRequestStream())
-		{
-			requestStream.Write(postBytes, 0, postBytes.Length);
-			requestStream.Close();
-		}
-
-
 		try
 		{
+			using (Stream requestStream = request.GetRequestStream())
+			{
+				requestStream.Write(postBytes, 0, postBytes.Length);
+				requestStream.Close();
+			}
+
 			HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse();
 			Stream responseStream = webResponse.GetResponseStream();
 			using (StreamReader reader = new StreamReader(responseStream, System.Text.Encoding.UTF8))
@@ -59,7 +58,7 @@ public class HttpUploader
 	public static bool UpdateData(string szData)
 	{
 		string szRet = HttpUploader.SendToServer("http://192.168.1.5:8188/WsGateWay/UpdateSqlite?", szData);
-		return true;
+		return szRet != "sendToServerError";
 	}
 	public static string Post(string Url, string jsonParas)
 	{
@@ -90,6 +89,7 @@ public class HttpUploader
 		{
 			writer = null;
 			Console.Write("连接服务器失败!");
+			return "sendToServerError";
 		}
 
 		writer.Write(payload, 0, payload.Length);
@@ -104,6 +104,8 @@ public class HttpUploader
 		catch (WebException ex)
 		{
 			response = ex.Response as HttpWebResponse;
+			if (response == null)
+				return "sendToServerError";
 		}
 
 		//获得响应流   

@@ -37,7 +37,8 @@ public class ExcelToServer
             string szData = HttpUploader.EncodeBase64(Encoding.UTF8, string.Concat(TB.listSql));
             if (SendToServer(szIp, "UpdateTable", TB.listSql.Count, szData) == "sendToServerError")
                 return false;
-            WaitServerProcess(szIp, TB.szName);
+            if (!WaitServerProcess(szIp, TB.szName))
+                return false;
         }
         return true;
     }
@@ -49,7 +50,7 @@ public class ExcelToServer
         return re;
     }
 
-    static void WaitServerProcess(string szIp, string szTableName)
+    static bool WaitServerProcess(string szIp, string szTableName)
     {
         Debugger.WriteColorLine(ConsoleColor.Green, string.Format("\nWaitServerProcess({0}) :" ,szTableName));
         Console.Write("progress:");
@@ -64,7 +65,7 @@ public class ExcelToServer
         if (err.Length == 0 || currentStep.Length == 0 || totalStep.Length == 0)
         {
             Debugger.LogError("GetUpdateProgress 返回的格式错误>" + szResult);
-            return;
+            return false;
         }
         int error = int.Parse(err);
         int step = int.Parse(currentStep);
@@ -83,7 +84,7 @@ public class ExcelToServer
             if (err.Length == 0 || currentStep.Length == 0 || totalStep.Length == 0)
             {
                 Debugger.LogError("GetUpdateProgress 返回的格式错误>" + szResult);
-                return;
+                return false;
             }
             error = int.Parse(err);
             step = int.Parse(currentStep);
@@ -92,6 +93,9 @@ public class ExcelToServer
        
             Console.Write(string.Format("{0}/{1}", step, total));
         }
+        if (error != 0)
+            Debugger.LogError("\n服务器处理" + szTableName + "失败:" + errStr);
+        return error == 0;
     }
 
 }
