@@ -15,7 +15,7 @@ public class dbtool
 		if (string.IsNullOrEmpty(t)){
 			return arr;
 		}
-        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$ "", "" ""); 
+        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$"", """"); 
 		string[] szArr = t.Split(',');
 		int nDataLen = szArr.Length;
 		for (int j = 0; j < nDataLen; j++){
@@ -32,7 +32,7 @@ public class dbtool
 		if (string.IsNullOrEmpty(t)){
 			return arr;
 		}
-        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$ "", "" "");
+        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$"", """");
 		string[] szArr = t.Split(',');
 		int nDataLen = szArr.Length;
 		for (int j = 0; j < nDataLen; j++){
@@ -50,7 +50,7 @@ public class dbtool
         {
             return arr;
         }
-        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$ "", "" "");
+        t = Regex.Replace(t, @""^[ \t]*|[ \t]*$"", """");
         string[] szArr = t.Split(',');
         int nDataLen = szArr.Length;
         for (int j = 0; j < nDataLen; j++)

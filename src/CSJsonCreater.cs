@@ -22,6 +22,11 @@ namespace " + RunningData.ConfigNameSpace + @"
         return szBegin;
     }
 
+    protected override string CreateTail()
+    {
+        return "\r\n    }\r\n}";
+    }
+
 
 
     protected override string CreateBody(String szClassName)

@@ -51,7 +51,10 @@ public class CodeJobTests
     {
         using (var pFolder = Generate("cmd:to_sql_cs,filter:server", "Item.cs", "Mgr.cs", "SkillInfo.cs"))
         {
-            Assert.Contains("return \"select lv,code,levels from SkillInfo;\";", pFolder.Read("out/SkillInfo.cs"));
+            string szClass = pFolder.Read("out/SkillInfo.cs");
+            Assert.Contains("return \"select lv,code,levels from SkillInfo;\";", szClass);
+            Assert.Contains("string key = pReader.GetString(1);", szClass);
+            Assert.Equal(szClass.Count(c => c == '{'), szClass.Count(c => c == '}'));
             string szManager = pFolder.Read("out/Mgr.cs");
             Assert.Contains("SkillInfo.ReadData(GetReader(SkillInfo.GetSql()));", szManager);
             Assert.Contains("public static Item GetItem(int nID)", szManager);
@@ -66,7 +69,9 @@ public class CodeJobTests
     {
         using (var pFolder = Generate("cmd:excel_to_ts,filter:server,engine:cocos", "Item.ts", "Mgr.ts", "SkillInfo.ts"))
         {
-            Assert.Contains("public static GetData( nKey:string):SkillInfo", pFolder.Read("out/SkillInfo.ts"));
+            string szClass = pFolder.Read("out/SkillInfo.ts");
+            Assert.Contains("public static GetData( nKey:string):SkillInfo", szClass);
+            Assert.Contains("var key = pReader.GetString(1);", szClass);
             string szManager = pFolder.Read("out/Mgr.ts");
             Assert.Contains("import SkillInfo from \"./SkillInfo\";", szManager);
             Assert.Contains("SkillInfo.ReadData(pDataReader.setup(data, 'SkillInfo'));", szManager);
@@ -92,6 +97,8 @@ public class CodeJobTests
         {
             string szClass = pFolder.Read("out/Item.ts");
             Assert.Contains("public cli:string;", szClass);
+            Assert.Contains("public big:number;", szClass);
+            Assert.Contains("public  GetBig():number{", szClass);
             Assert.DoesNotContain("price", szClass);
             Assert.Contains("Item.ReadData(pDataReader.setup(data, 'Item'));", pFolder.Read("out/Mgr.ts"));
         }
@@ -105,6 +112,9 @@ public class CodeJobTests
             string szClass = pFolder.Read("out/SkillInfo.java");
             Assert.StartsWith("package com.game.dao;", szClass);
             Assert.Contains("return \"select lv,code,levels from t_excel_skill_info;\";", szClass);
+            Assert.Contains("String nID = pReader.getString(2);", szClass);
+            Assert.Contains("szSql.append(String.format(\"where code='%s'\",d.getCode()));", szClass);
+            Assert.Contains("{\"ID\",\"Name \\\"a\\\\b\\\"\",\"Price\"};", pFolder.Read("out/Item.java"));
             string szManager = pFolder.Read("out/Mgr.java");
             Assert.StartsWith("package com.game.dao;", szManager);
             Assert.Contains("if(!SkillInfo.readData(DBPool.getExcelDataConn()))", szManager);

@@ -71,15 +71,16 @@ public sealed class WorkFolder : IDisposable
     }
 
     /// <summary>
-    /// data/sub/items.xlsx: item (int key in column A) and skill_info (string key in column B), groups [server:s] and [c:client];
+    /// data/sub/items.xlsx: item (int key in column A, a long field for the client) and skill_info (string key in column B),
+    /// groups [server:s] and [c:client];
     /// data2/hero.xlsx: hero, group server, under a main header whose columns A and B are blank; a blank comment and formula cells.
     /// </summary>
     public void SampleWorkbooks()
     {
         Workbook("data/sub/items.xlsx",
             Sheet("main", "sheet|class|[server:s]|[c:client]", "item|item|1|1", "skill|skill_info|1|1", "draft|draft|0|0"),
-            Sheet("item", "id|name|price|#note|cli", "int|string,32|int|string,8|string,8", "key|all|s|all|client",
-                "ID|Name \"a\\b\"|Price|Note|Client", "1|apple|10|x|ca", "2|it's \"pear\"|20|y|cb", "|orphan|5|z|cc"),
+            Sheet("item", "id|name|price|#note|cli|big", "int|string,32|int|string,8|string,8|long,20", "key|all|s|all|client|client",
+                "ID|Name \"a\\b\"|Price|Note|Client|Big", "1|apple|10|x|ca|9000000000", "2|it's \"pear\"|20|y|cb", "|orphan|5|z|cc"),
             Sheet("skill", "lv|code|levels", "int|string,16|int3,32", "all|key|s", "Level|Code|Levels",
                 "1|fire|1,2,3", "2|ice|4,5,6", "3||7,8,9"),
             Sheet("draft", "id", "int", "key", "ID", "1"));

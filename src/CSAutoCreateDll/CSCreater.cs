@@ -50,7 +50,7 @@ public class CSCreater
         string szData = CreateHead(excelName, m_szClassName);
 
         szData += CreateBody(m_szClassName);
-        szData += "\r\n    }\r\n}";
+        szData += CreateTail();
 
         SaveDataFile(szPath + "\\" + m_szClassName + ".cs", szData);
         return true;
@@ -95,6 +95,10 @@ public class CSCreater
         szData += "\t\t\t}\r\n";
 
         return szData;
+    }
+    protected virtual string CreateTail()
+    {
+        return "\r\n}";
     }
     protected virtual string CreateBody(string szClassName)
     {
@@ -195,11 +199,11 @@ public class CSCreater
 
         if (m_pKeyParam.m_szLanguageType == "int")
         {
-            szData += "\t\t\t\tint key = pReader.GetInt32(0);";
+            szData += "\t\t\t\tint key = pReader.GetInt32(" + m_pKeyParam.nColom + ");";
         }
         else
         {
-            szData += "\t\t\t\tstring key = pReader.GetString(0);";
+            szData += "\t\t\t\tstring key = pReader.GetString(" + m_pKeyParam.nColom + ");";
         }
         szData += "\r\n                if(m_dicValues.ContainsKey(key))\r\n                    return false;\r\n" +
             "                m_dicValues.Add(key, pData);\r\n            }\r\n            return true;\r\n        }\r\n";

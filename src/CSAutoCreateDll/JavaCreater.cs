@@ -175,7 +175,7 @@ public class JavaCreater
         for (i = 0; i < m_listParams.Count; ++i)
         {
             JavaParam pParam = m_listParams[i];
-            szData += string.Format("\"{0}\"", pParam.m_szComment);
+            szData += string.Format("\"{0}\"", pParam.m_szComment.Replace("\\", "\\\\").Replace("\"", "\\\""));
             if (i < m_listParams.Count - 1)
                 szData += ",";
         }
@@ -249,7 +249,7 @@ public class JavaCreater
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
             szData += string.Format("\t\tszSql.append(String.format(\"where {0}=%d\",d.{1}));\n", m_pKeyParam.m_szName, m_pKeyParam.GetFunctionName());
         else if (m_pKeyParam.m_eType == E_DATA_TYPE.type_string || m_pKeyParam.m_eType == E_DATA_TYPE.type_stringex)
-            szData += string.Format("\t\tszSql.append(String.format(\"where {0}=%s\",d.{1}));\n", m_pKeyParam.m_szName, m_pKeyParam.GetFunctionName());
+            szData += string.Format("\t\tszSql.append(String.format(\"where {0}='%s'\",d.{1}));\n", m_pKeyParam.m_szName, m_pKeyParam.GetFunctionName());
 
         szData += "        Statement stmt = null;\r\n" +
               "\t\tResultSet pReader = null;\r\n" +
@@ -339,9 +339,9 @@ public class JavaCreater
             "\t\t\t{\r\n";
 
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
-            szReloadData += "               int nID = pReader.getInt(1);\r\n";
+            szReloadData += "               int nID = pReader.getInt(" + m_pKeyParam.nColom + ");\r\n";
         else
-            szReloadData += "               String nID = pReader.getString(1);\r\n";
+            szReloadData += "               String nID = pReader.getString(" + m_pKeyParam.nColom + ");\r\n";
 
         szReloadData += ("             XXXXXXXX pData =GetData(nID);\r\n" +
                           "\r\n" +

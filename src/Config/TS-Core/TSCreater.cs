@@ -36,9 +36,9 @@ public class TSCreater
             return false;
         }
         m_dicAllKeyParam.Add(m_szClassName, m_pKeyParam);
-        string szDataCode = CreateHead(szClassName);
+        string szDataCode = CreateHead(m_szClassName);
 
-        szDataCode += CreateBody(szClassName);
+        szDataCode += CreateBody(m_szClassName);
 
         szDataCode += "}";
         FileTool.SaveDataFile(szPath + "\\" + m_szClassName + ".ts", szDataCode);
@@ -138,11 +138,11 @@ public class TSCreater
 
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
         {
-            szReadProc += "\t\t\tvar key = pReader.GetInt32(0);";
+            szReadProc += "\t\t\tvar key = pReader.GetInt32(" + m_pKeyParam.nColom + ");";
         }
         else
         {
-            szReadProc += "\t\t\tvar key = pReader.GetString(0);";
+            szReadProc += "\t\t\tvar key = pReader.GetString(" + m_pKeyParam.nColom + ");";
         }
 
         szReadProc += "\r\n            if("+m_szClassName+ ".m_dicValues.ContainsKey(key))\r\n                return false;\r\n            " + m_szClassName + ".m_dicValues.Add(key, pData);\r\n        }\r\n        return true;\r\n    }";

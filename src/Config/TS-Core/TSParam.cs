@@ -24,6 +24,7 @@ public class TSParam : BaseParam
                     return string.Format("\tpublic {0}:boolean;\n", this.GetParamName());
                 }
             case E_DATA_TYPE.type_int:
+            case E_DATA_TYPE.type_long:
                 {
                     return string.Format("\tpublic {0}:number;\n", this.GetParamName());
                 }
@@ -37,7 +38,7 @@ public class TSParam : BaseParam
     }
     protected override string GetBoolType() { return "boolean"; }
     protected override string GetIntType() { return "number"; }
-    protected virtual string GetLongType() { return "number"; }
+    protected override string GetLongType() { return "number"; }
     protected override string GetFloatType() { return "number"; }
     public string CreateSetData()
     {
@@ -90,6 +91,7 @@ public class TSParam : BaseParam
                     break;
                 }
             case E_DATA_TYPE.type_int:
+            case E_DATA_TYPE.type_long:
                 {
                     type += string.Format(" Get{0}():number{{\n", szFName);
                     break;
