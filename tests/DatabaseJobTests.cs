@@ -34,7 +34,7 @@ public class DatabaseJobTests
                 pFolder.Read("sql/game.sql"));
 
             Assert.Contains("导出文件成功", pFolder.Run(szArgs.Replace("excelpath:data", "excelpath:data2")));
-            Assert.EndsWith("INSERT INTO `game`.`t_excel_hero` VALUES (7,'ann','6','TRUE');\n", pFolder.Read("sql/game.sql"));
+            Assert.EndsWith("INSERT INTO `game`.`t_excel_hero` VALUES (7,'\"ann\"','6','TRUE');\n", pFolder.Read("sql/game.sql"));
         }
     }
 

@@ -32,7 +32,7 @@ public class JsonJobTests
             Assert.Equal(new[] { "1|apple|10", "2|it's \"pear\"|20" }, Items(pItem));
             JObject pSkill = JObject.Parse(pFolder.Read("out/SkillInfo.json"));
             Assert.Equal(new[] { "1|fire|1,2,3", "2|ice|4,5,6" }, Items(pSkill));
-            Assert.Equal(new[] { "7|ann|6|TRUE" }, Items(JObject.Parse(pFolder.Read("out/Hero.json"))));
+            Assert.Equal(new[] { "7|\"ann\"|6|TRUE" }, Items(JObject.Parse(pFolder.Read("out/Hero.json"))));
         }
     }
 

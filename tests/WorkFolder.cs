@@ -86,7 +86,7 @@ public sealed class WorkFolder : IDisposable
             Sheet("draft", "id", "int", "key", "ID", "1"));
         Workbook("data2/hero.xlsx",
             Sheet("main", "||[server:s]", "hero|hero|1|0"),
-            Sheet("hero", "id|name|lv|on", "int|string,8|string,8|string,8", "key|s|s|s", "ID||Lv|On", "7|ann|=2*3|=2>1"));
+            Sheet("hero", "id|name|lv|on", "int|string,8|string,8|string,8", "key|s|s|s", "ID||Lv|On", "7|=\"\"\"ann\"\"\"|=2*3|=2>1"));
     }
 
     public static string[] Sheet(string szName, params string[] arrRows)
