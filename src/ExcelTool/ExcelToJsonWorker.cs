@@ -187,7 +187,7 @@ public partial class ExcelToJsonWorker : ExcelReader
                         if (pFieldType.m_szType == "int")
                             szRealData = pCell.NumericCellValue.ToString();
                         else
-                            szRealData = pCell.CachedFormulaResultType == CellType.String ? pCell.StringCellValue.Replace("\"", "\\\"") : pCell.CachedFormulaResultType == CellType.Boolean ? (pCell.BooleanCellValue ? "TRUE" : "FALSE") : pCell.NumericCellValue.ToString();
+                            szRealData = GetFormulaResult(pCell).Replace("\"", "\\\"");
                     }
                     else
                         szRealData = pCell.ToString().Replace("\"", "\\\"");

@@ -236,6 +236,18 @@ public partial class ExcelReader
         return false;
     }
 
+    /// <summary>
+    /// 公式格的计算结果: 文本, TRUE/FALSE 或者数字
+    /// </summary>
+    protected static string GetFormulaResult(ICell pCell)
+    {
+        if (pCell.CachedFormulaResultType == CellType.String)
+            return pCell.StringCellValue;
+        if (pCell.CachedFormulaResultType == CellType.Boolean)
+            return pCell.BooleanCellValue ? "TRUE" : "FALSE";
+        return pCell.NumericCellValue.ToString();
+    }
+
     protected virtual bool ReadData(int nLine, IRow pRow)
     {
         if (IsEmptyRecord(pRow))

@@ -112,7 +112,7 @@ public class ExcelToSql : ExcelReader
                             return false;
                         }
                     else
-                        value = cell.CachedFormulaResultType == CellType.String ? cell.StringCellValue : cell.CachedFormulaResultType == CellType.Boolean ? (cell.BooleanCellValue ? "TRUE" : "FALSE") : cell.NumericCellValue.ToString();
+                        value = GetFormulaResult(cell);
 
                 }
                 else
