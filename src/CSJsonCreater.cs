@@ -43,22 +43,20 @@ namespace " + RunningData.ConfigNameSpace + @"
             CSParam pParam = m_listParams[i];
             szBody += pParam.CreateGetSetFunction();
         }
-        string szOut = CreateDictionary();
-        szBody += szOut;
+        szBody += CreateDictionary();
         szBody += CreateFieldReader();
-        string szFunction = CreateReaderFunction();
-        szBody += szFunction;
+        szBody += CreateReaderFunction();
 
         szBody += this.CreateGetData();
 
         if (RunningData.bCreateLuaTable)
             szBody += CreateLuaTable();
         if (RunningData.bCreateSaveFunction)
-            szBody += CreatSaveFunction();
+            szBody += CreateSaveFunction();
         return szBody;
     }
 
-    protected String CreatSaveFunction()
+    protected String CreateSaveFunction()
     {
         string szBody = @"
         internal static void SaveJson()
@@ -71,7 +69,6 @@ namespace " + RunningData.ConfigNameSpace + @"
                 string szRecord = string.Format(""\""";
         for (int i = 0; i < m_listParams.Count; i++)
         {
-            CSParam param = m_listParams[i];
             szBody += "{" + i + "}";
             if (i < m_listParams.Count - 1)
             {
@@ -79,7 +76,7 @@ namespace " + RunningData.ConfigNameSpace + @"
             }
         }
         szBody += @"\""""" + ",";
-        int nDebugLength = 0;
+        int nLineLength = 0;
         szBody += "\r\n"+"\t\t\t\t\t";
         for (int i = 0; i < m_listParams.Count; i++)
         {
@@ -91,10 +88,10 @@ namespace " + RunningData.ConfigNameSpace + @"
                 szCode = "dbtool.StringArrayToDBString(item." + param.m_szName + ")";
             else
                 szCode = "item." + param.m_szName;
-            nDebugLength += szCode.Length;
-            if (nDebugLength > 80)
+            nLineLength += szCode.Length;
+            if (nLineLength > 80)
             {
-                nDebugLength = 0;
+                nLineLength = 0;
                 szCode += "\r\n" + "\t\t\t\t\t";
             }
             szBody +=  szCode;
@@ -113,7 +110,8 @@ namespace " + RunningData.ConfigNameSpace + @"
             sb.Append(""]}"");
             JSONUtil.SaveData(""" + m_szClassName + @""", sb.ToString());;
         }";
-        return szBody.ToString();
+        return szBody;
+
     }
 
     protected String CreateLuaTable()

@@ -14,7 +14,7 @@ public class CSJsonManagerCreater
         m_listTables = listTables;
         string szResult = CreateHead();
         szResult += CreateBody();
-        szResult += CrateTale();
+        szResult += CreateTail();
         SaveDataFile(szPath + "\\" + szClassName + ".cs", szResult);
         return true;
     }
@@ -122,7 +122,7 @@ public class CSJsonManagerCreater
         return szBegin + szCode + "\r\n";
     }
 
-    private static String CrateTale()
+    private static String CreateTail()
     {
         return "\r\n}";
     }

@@ -2,7 +2,7 @@ using System;
 
 public class JavaDBToolCreater
 {
-    public static string GetDBToolClass(string szPackge)
+    public static string GetDBToolClass(string szPackage)
     {
           string szCode =
 @"package dconfig;

@@ -10,7 +10,6 @@ public class CSCreater
 
     public static Dictionary<string, CSParam> m_dicAllKeyParam = new Dictionary<string, CSParam>();
     protected List<CSParam> m_listParams = new List<CSParam>();
-    protected string m_szFileData;
     protected string m_szClassName;
     protected CSParam m_pKeyParam;
 
@@ -20,13 +19,13 @@ public class CSCreater
         m_listParams.Clear();
         for (var i = 0; i < listFieldType.Count; ++i)
         {
-            CFiledType pFileType = listFieldType[i];
+            CFiledType pFieldType = listFieldType[i];
 
 
-            if (pFileType.IsExport)
+            if (pFieldType.IsExport)
             {
                 CSParam pNewParam = new CSParam();
-                if (!pNewParam.SetupParam(i, pFileType.m_szName, pFileType.GetDataType(), pFileType.m_szParams, pFileType.m_szComment,pFileType.IsPrimary(), pFileType.IsExport))
+                if (!pNewParam.SetupParam(i, pFieldType.m_szName, pFieldType.GetDataType(), pFieldType.m_szParams, pFieldType.m_szComment,pFieldType.IsPrimary(), pFieldType.IsExport))
                     return false;
 
                 m_listParams.Add(pNewParam);
@@ -116,12 +115,11 @@ public class CSCreater
             szData += pParam.CreateGetSetFunction();
         }
 
-        string szDictionary = CreateDictionary();
-        szData += szDictionary;
+        szData += CreateDictionary();
 
         szData += CreateFieldReader();
-        string szReader = CreateReaderFunction();
-        szData += szReader;
+        szData += CreateReaderFunction();
+
 
         szData += CreateGetData();
         szData += CreateGetSql();

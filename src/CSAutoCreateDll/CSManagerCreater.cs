@@ -14,7 +14,7 @@ public class CSManagerCreater
         m_listTables = listTables;
         var szData = CreateHead();
         szData += CreateBody();
-        szData += CrateTale();
+        szData += CreateTail();
 
         SaveDataFile(szPath + "\\" + szClassName + ".cs", szData);
         return true;
@@ -30,12 +30,10 @@ public class CSManagerCreater
 
     static string CreateBody()
     {
-        string szData = "";
-
-        string szReader = CreateGetReader();
-        szData = szReader;
+        string szData = CreateGetReader();
 
         szData += CreateLoadTabels();
+
         szData += CreateGetFunctions();
         return szData;
     }
@@ -84,7 +82,7 @@ public class CSManagerCreater
         return szData;
     }
 
-    static string CrateTale()
+    static string CreateTail()
     {
         return "}";
     }

@@ -12,7 +12,7 @@ public class CodeCreater
     {
     }
 
-    public void CreateCode(string szFilter, List<string> listExcelPath, string szOutputDir, string szLanguage, string szDataType, string szPackgeName, string szManagerName, CmdParser cmdParser)
+    public void CreateCode(string szFilter, List<string> listExcelPath, string szOutputDir, string szLanguage, string szDataType, string szPackageName, string szManagerName, CmdParser cmdParser)
     {
         string szEngine = cmdParser.GetParamNoMsg("engine");
         if (!ExcelConfig.SetupExportType(szFilter))
@@ -28,7 +28,7 @@ public class CodeCreater
 
         if (Directory.Exists(m_szOutput))
         {
-            FileTool.DelectDir(m_szOutput);
+            FileTool.DeleteDir(m_szOutput);
         }
         Directory.CreateDirectory(m_szOutput);
 
@@ -37,25 +37,25 @@ public class CodeCreater
         Console.WriteLine(string.Format("一共发现{0}个文件", listExcel.Count));
         for (var i = 0; i < listExcel.Count; ++i)
         {
-            if (!CreateTabelClass(listExcel[i], szLanguage, szDataType, szPackgeName))
+            if (!CreateTabelClass(listExcel[i], szLanguage, szDataType, szPackageName))
             {
                 Debugger.LogError("创建类失败:" + listExcel[i]);
                 return;
             }
         }
         List<string> listTable = TableLib.Inst.GetClasses();
-        CreateManager(szLanguage, szEngine, listTable, szPackgeName, szManagerName);
+        CreateManager(szLanguage, szEngine, listTable, szPackageName, szManagerName);
     }
 
 
 
-    bool CreateTabelClass(string szFilelName, string szLanguage, string szDataType, string szPackgeName)
+    bool CreateTabelClass(string szFileName, string szLanguage, string szDataType, string szPackageName)
     {
-        string szFullPath = szFilelName;
-        szFilelName = Path.GetFileName(szFilelName);
+        string szFullPath = szFileName;
+        szFileName = Path.GetFileName(szFileName);
         if (szFullPath == null || szFullPath.Length == 0)
         {
-            Debugger.LogError("CreateTabelClass failed! cannot get path of table=" + szFilelName);
+            Debugger.LogError("CreateTabelClass failed! cannot get path of table=" + szFileName);
             return false;
         }
 
@@ -78,10 +78,10 @@ public class CodeCreater
             string szClassName = StringTool.FixName(tableContainer.GetClassName());
 
             if (szLanguage == "cs")
-                flag = CSCreater.Inst.CreateReaderCode(szClassName, m_szOutput, szFilelName, list);
+                flag = CSCreater.Inst.CreateReaderCode(szClassName, m_szOutput, szFileName, list);
 
             if (szLanguage == "cs_json")
-                flag = CSJsonCreater.InstJson.CreateReaderCode(szClassName, m_szOutput, szFilelName, list);
+                flag = CSJsonCreater.InstJson.CreateReaderCode(szClassName, m_szOutput, szFileName, list);
             else if (szLanguage == "ts")
             {
                 if (szDataType == "mysql")
@@ -92,7 +92,7 @@ public class CodeCreater
             else if (szLanguage == "java")
             {
                 if (szDataType == "mysql")
-                    flag = JavaCreater.CreateReaderCode(szFilelName, szClassName, m_szOutput, tableContainer, szPackgeName);
+                    flag = JavaCreater.CreateReaderCode(szFileName, szClassName, m_szOutput, tableContainer, szPackageName);
             }
 
 
@@ -116,7 +116,7 @@ public class CodeCreater
         return null;
 
     }
-    bool CreateManager(string szLanguage, string szEngine, List<string> listTabels, string szPackgeName, string szManagerName)
+    bool CreateManager(string szLanguage, string szEngine, List<string> listTabels, string szPackageName, string szManagerName)
     {
         if (szLanguage == "cs")
         {
@@ -138,7 +138,7 @@ public class CodeCreater
         }
         else if (szLanguage == "java")
         {
-            JavaManagerCreater.CreateDataManager(listTabels, m_szOutput, szManagerName, szPackgeName);
+            JavaManagerCreater.CreateDataManager(listTabels, m_szOutput, szManagerName, szPackageName);
         }
         return true;
     }

@@ -88,18 +88,18 @@ public class ExcelFinder
 
     private static bool AddFile(string szRootDir, string szFileName, string szDir)
     {
-        RootFolderContainer pRooFolder;
-        if (!_dicRootFolder.TryGetValue(szRootDir, out pRooFolder))
+        RootFolderContainer pRootFolder;
+        if (!_dicRootFolder.TryGetValue(szRootDir, out pRootFolder))
         {
-            pRooFolder = new RootFolderContainer(szRootDir);
-            _dicRootFolder.Add(szRootDir, pRooFolder);
+            pRootFolder = new RootFolderContainer(szRootDir);
+            _dicRootFolder.Add(szRootDir, pRootFolder);
         }
 
-        if (!pRooFolder.registFile(szFileName, szDir))
+        if (!pRootFolder.registFile(szFileName, szDir))
         {
             return false;
         }
-        m_dicFiles.Add(szDir, pRooFolder);
+        m_dicFiles.Add(szDir, pRootFolder);
 
         return true;
     }

@@ -9,26 +9,23 @@ public class JavaCreater
     private static List<JavaParam> m_listParams = new List<JavaParam>();
     private static string m_szClassName;
     private static string m_szTableName;
-    private static string m_szPackgeName;
+    private static string m_szPackageName;
     private static JavaParam m_pKeyParam;
-    private static TableContainer pTableContainer;
 
-    public static bool CreateReaderCode(string szFileName, string szClassName, string szPath, TableContainer tableContainer, string szPackgeName)
+    public static bool CreateReaderCode(string szFileName, string szClassName, string szPath, TableContainer tableContainer, string szPackageName)
     {
-        pTableContainer = tableContainer;
-
         m_szClassName = StringTool.FixName(szClassName);
         m_szTableName = ExcelToSql.GetTableName(tableContainer.GetClassName());
 
-        var FieldList = tableContainer.FieldList;
-        m_szPackgeName = szPackgeName;
+        var listField = tableContainer.FieldList;
+        m_szPackageName = szPackageName;
 
         m_listParams.Clear();
-        for (var i = 0; i < FieldList.Count; ++i)
+        for (var i = 0; i < listField.Count; ++i)
         {
-            CFiledType pFileType = FieldList[i];
+            CFiledType pFieldType = listField[i];
             JavaParam pNewParam = new JavaParam();
-            if (!pNewParam.SetupParam(i, pFileType.m_szName, pFileType.GetDataType(), pFileType.m_szParams, pFileType.m_szComment,pFileType.IsPrimary(), pFileType.IsExport))
+            if (!pNewParam.SetupParam(i, pFieldType.m_szName, pFieldType.GetDataType(), pFieldType.m_szParams, pFieldType.m_szComment,pFieldType.IsPrimary(), pFieldType.IsExport))
                 return false;
 
             if (pNewParam.m_bExport )
@@ -69,7 +66,7 @@ public class JavaCreater
     static string CreateHead(string szFileName, string szClassName)
     {
         var szData = "";
-        szData += string.Format("package {0};\n", m_szPackgeName) +
+        szData += string.Format("package {0};\n", m_szPackageName) +
         "import java.sql.Connection;\r\n" +
         "import java.sql.ResultSet;\r\n" +
         "import java.sql.Statement;\r\n" +
@@ -95,8 +92,7 @@ public class JavaCreater
             szData += pParam.MakeParamString();
         }
 
-        string szDictionary = CreateDictionary();
-        szData += szDictionary;
+        szData += CreateDictionary();
 
         szData += "    public " + StringTool.FixName(szClassName)+"()\n";
         szData += "\t{\n";
@@ -108,13 +104,12 @@ public class JavaCreater
             szData += pParam.CreateGetSetFunction();
         }
 
-        string szReader = CreateReaderFunction();
-        szData += szReader;
+        szData += CreateReaderFunction();
 
         szData += CreateReloadFunction();
 
         szData += CreateSaveData();
-        szData += CreateCreateExcelCreater();
+        szData += CreateExcelFunction();
 
         szData += CreateGetData();
         szData += CreateGetSql();
@@ -128,7 +123,7 @@ public class JavaCreater
             return string.Format("\tpublic static HashMap<String, {0}> m_dicValues= new HashMap<String, {0}>();\n", m_szClassName);
     }
 
-    static string CreateCreateExcelCreater()
+    static string CreateExcelFunction()
     {
         var szData = "\tpublic static List<Object[]> CreateExcel()\r\n\t{\r\n\t\tList<Object[]> allData = new ArrayList<Object[]>();\r\n";
         szData += "\t\tObject[] objFieldNameArray = {";
@@ -240,10 +235,11 @@ public class JavaCreater
         for (var i = 0; i < m_listParams.Count; ++i)
         {
             JavaParam pParam = m_listParams[i];
-            string szSpace = " ";
+            string szSep = " ";
             if (i < m_listParams.Count - 1)
-                szSpace = ",";
-            szData += pParam.CreateSaveSqlFunction(szSpace);
+                szSep = ",";
+            szData += pParam.CreateSaveSqlFunction(szSep);
+
         }
 
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)

@@ -26,7 +26,7 @@ public class ExcelToJsonManager
 
         if (Directory.Exists(szTargetDir))
         {
-            FileTool.DelectDir(szTargetDir);
+            FileTool.DeleteDir(szTargetDir);
         }
 
         Directory.CreateDirectory(szTargetDir);
@@ -54,7 +54,7 @@ public class ExcelToJsonManager
     /// <summary>
     /// 删除目录下所有的文件和子目录
     /// </summary>
-    public static void DelectDir(string srcPath)
+    public static void DeleteDir(string srcPath)
     {
         try
         {

@@ -37,7 +37,7 @@ public partial class ExcelToJsonWorker : ExcelReader
         if (!InitializeWorkbook(szFileName))
             return false;
 
-        if (!ExcelConfig.LoadConfig(hssfworkbook, _szExcelFileName))
+        if (!ExcelConfig.LoadConfig(xssfWorkbook, _szExcelFileName))
             return false;
 
 
@@ -49,7 +49,7 @@ public partial class ExcelToJsonWorker : ExcelReader
             {
                 string szSheet = item.Key;
                 string szClassName = item.Value;
-                var sheet = hssfworkbook.GetSheet(szSheet);
+                var sheet = xssfWorkbook.GetSheet(szSheet);
                 if (sheet == null)
                 {
                     Debugger.LogError("在excel文件:\r\n" + szFileName + "\r\n没有找到表:" + szSheet);

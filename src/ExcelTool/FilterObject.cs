@@ -63,24 +63,24 @@ public class FilterObject
             }
             listSheets.Add(szSheetName, szClassName);
 
-            RootFolderContainer pcontainer = ExcelFinder.GetFileRoot(szExcelFileName);
+            RootFolderContainer pContainer = ExcelFinder.GetFileRoot(szExcelFileName);
 
 
 
             if (listExportClasses.ContainsKey(szClassName))
             {
-                RootFolderContainer pRespositroyRoot = listExportClasses[szClassName];
-                if (pRespositroyRoot == pcontainer)
+                RootFolderContainer pRepositoryRoot = listExportClasses[szClassName];
+                if (pRepositoryRoot == pContainer)
                 {
-                    Debugger.LogError("导出失败,同一个根目录      " + pRespositroyRoot.RootDir + "\n中配置中配置了重复的导出表:" + "\r\n" + szExcelFileName + "\r\n" + szClassName);
+                    Debugger.LogError("导出失败,同一个根目录      " + pRepositoryRoot.RootDir + "\n中配置中配置了重复的导出表:" + "\r\n" + szExcelFileName + "\r\n" + szClassName);
                     return false;
                 }
                 Console.WriteLine("两个不同的目录中导出同一个类:" + szClassName +" 这在多目录配置的情况下是正常的。");
                return true;
             }
-            if (pcontainer != null)
+            if (pContainer != null)
             {
-                listExportClasses.Add(szClassName, pcontainer);                
+                listExportClasses.Add(szClassName, pContainer);                
             }
             else
             {

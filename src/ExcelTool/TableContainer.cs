@@ -208,7 +208,7 @@ public class CFiledType
     public bool SetupFieldName(string szName)
     {
         m_szName = szName;
-        if (!StringTool.CanUseFiledName(szName))
+        if (!StringTool.CanUseFieldName(szName))
         {
             Debugger.LogError("使用了系统内置名称.请改正:" + szName);
             return false;
@@ -324,7 +324,7 @@ public class TableContainer
     bool _bHaveExportClass = false;
 
     // 文件夹结构目录,可以写对应的classname
-    public Dictionary<string, RootFolderContainer> _dicRootFoleders = new Dictionary<string, RootFolderContainer>();
+    public Dictionary<string, RootFolderContainer> _dicRootFolders = new Dictionary<string, RootFolderContainer>();
 
 
     public TableContainer(string szName, string szClassName)
@@ -338,7 +338,7 @@ public class TableContainer
         // 取出根目录配置文件
         RootFolderContainer pRootFolder = ExcelFinder.GetFileRoot(szPath);
         // 查找是否存在重复的classname,如果存在,则返回编译警告(例如 一个files目录下有ini表里面 同时存在两个游戏服务类)
-        foreach (var pair in _dicRootFoleders)
+        foreach (var pair in _dicRootFolders)
         {
             if (pair.Value == pRootFolder)
             {
@@ -347,7 +347,7 @@ public class TableContainer
             }
         }
 
-        _dicRootFoleders.Add(szPath, pRootFolder);
+        _dicRootFolders.Add(szPath, pRootFolder);
         return true;
     }
 
@@ -532,7 +532,7 @@ public class TableContainer
 
     public bool AddField(int nColom, string szName)
     {
-        if (!StringTool.CanUseFiledName(szName))
+        if (!StringTool.CanUseFieldName(szName))
         {
             Debugger.LogError(string.Format("文件{0}转换失败 ，字段名被限制]。 ReadType error! 字段{1}。！", _szTableName, szName));
             return false;
@@ -642,14 +642,8 @@ public class TableLib
 
     internal List<string> GetClasses()
     {
-        List<string> lstClasses = new List<string>();
-        foreach (var pair in m_dicTabels)
-        {
-            var pTable = pair.Value;
-            lstClasses.Add(pTable.GetClassName());
-        }
-
         return new List<string>(m_dicTabels.Keys);
+
     }
 
 }

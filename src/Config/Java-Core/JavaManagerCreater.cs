@@ -8,18 +8,18 @@ public class JavaManagerCreater
 {
     static List<string> m_listTables;
     static string m_szClassName;
-    static string m_szPackgeName;
+    static string m_szPackageName;
 
-    public static bool CreateDataManager(List<string> listTables, string szPath, string szClassName, string szPackgeName)
+    public static bool CreateDataManager(List<string> listTables, string szPath, string szClassName, string szPackageName)
     {
         m_szClassName = szClassName;
-        m_szPackgeName = szPackgeName;
+        m_szPackageName = szPackageName;
         m_listTables = listTables;
         string szDataCode = CreateHead();
 
         szDataCode += CreateBody();
 
-        szDataCode += CrateTale();
+        szDataCode += CreateTail();
 
         SaveDataFile(szPath + "\\" + szClassName + ".java", szDataCode);
         return true;
@@ -38,8 +38,8 @@ public class JavaManagerCreater
 
     private static string CreateHead()
     {
-        string szData = "";
-        szData = "package " + m_szPackgeName + ";\n";
+        string szData = "package " + m_szPackageName + ";\n";
+
 
         szData += "import java.sql.Connection;\r\nimport com.sea.base.dbpool.DBPool;\r\nimport com.sea.dao.tool.dbtool;\r\n/*******自动生成代码,请不要手动修改.  by norvitix *******/\r\n\r\n";
         //class
@@ -126,11 +126,9 @@ public class JavaManagerCreater
         return returnvalue;
     }
 
-    private static string CrateTale()
+    private static string CreateTail()
     {
-        string szData = "";
-        szData += "}";
-        return szData;
+        return "}";
     }
 
     private static bool SaveDataFile(string szFileName, string szData)

@@ -17,7 +17,7 @@ public class BaseTsEngine
 
         szDataCode += CreateBody();
 
-        szDataCode += CrateTale();
+        szDataCode += CreateTail();
 
         SaveDataFile(szPath + "\\" + szClassName + ".ts", szDataCode);
         return true;
@@ -39,7 +39,7 @@ public class BaseTsEngine
     }
     protected virtual string CreateBody()
     {
-        string szData = ("\r\n    public static LoadAll(pHandle:Laya.Handler)\r\n    {\r\n"); 
+        string szData = "\r\n    public static LoadAll(pHandle:Laya.Handler)\r\n    {\r\n"; 
 
         for (int i = 0; i < m_listTables.Count; i++)
         {
@@ -54,12 +54,11 @@ public class BaseTsEngine
         return szData;
     }
 
-    private string CrateTale()
+    private string CreateTail()
     {
-        string szData = "";
-        szData += "}";
-        return szData;
+        return "}";
     }
+
 
     private bool SaveDataFile(string szFileName, string szData)
     {

@@ -5,14 +5,11 @@ using System.Linq;
 
 public class TSCreater
 {
-    static string m_szFileData;
     static string m_szClassName;
     static TSParam m_pKeyParam;
 
     public static Dictionary<string, TSParam> m_dicAllKeyParam = new Dictionary<string, TSParam>();
     static List<TSParam> m_listParams = new List<TSParam>();
-
-    static string tsEngine = ("cocos");
 
     public static bool CreateJsonReaderCode(string szClassName, string szPath, System.Collections.Generic.List<CFiledType> listFieldType)
     {
@@ -87,11 +84,9 @@ public class TSCreater
             returnvalue += cParam.CreateGetSetFunction();
         }
 
-        string szDic = CreateDictionary();
-        returnvalue += szDic;
+        returnvalue += CreateDictionary();
 
-        string szReadFunc = CreateReaderFunction();
-        returnvalue += szReadFunc;
+        returnvalue += CreateReaderFunction();
 
         returnvalue += CreateGetData();
         return returnvalue;
@@ -99,8 +94,7 @@ public class TSCreater
 
     private static string CreateDictionary()
     {
-        string returnvalue = string.Format("\tpublic static m_dicValues:Dictionary<{0}, {1}> = new Dictionary<{0}, {1}>();\n", m_pKeyParam.m_szLanguageType, m_szClassName);
-        return returnvalue;
+        return string.Format("\tpublic static m_dicValues:Dictionary<{0}, {1}> = new Dictionary<{0}, {1}>();\n", m_pKeyParam.m_szLanguageType, m_szClassName);
     }
 
     private static string CreateParseDataFunction(int index)
@@ -125,7 +119,6 @@ public class TSCreater
 
     static private string CreateReaderFunction()
     {
-        string returnvalue = "";
         string szReadProc = "\r\n    public static ReadData(pReader:IDataReader):boolean\r\n    {\r\n        while (pReader.Read())\r\n        {\r\n";
 
         szReadProc += "\t\t\t"+ string.Format("var pData:{0} = new {0}();\n", m_szClassName);
@@ -146,8 +139,8 @@ public class TSCreater
         }
 
         szReadProc += "\r\n            if("+m_szClassName+ ".m_dicValues.ContainsKey(key))\r\n                return false;\r\n            " + m_szClassName + ".m_dicValues.Add(key, pData);\r\n        }\r\n        return true;\r\n    }";
-        returnvalue += szReadProc;
-        return returnvalue;
+        return szReadProc;
+
 
     }
 

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System;
 public class ExcelConfig
 {
-    static private Dictionary<int, string> rowIdToExportType = new Dictionary<int, string>();
-    static private Dictionary<string, int> exportTypeToRowId = new Dictionary<string, int>();
+    static private Dictionary<int, string> columnToExportType = new Dictionary<int, string>();
+    static private Dictionary<string, int> exportTypeToColumn = new Dictionary<string, int>();
 
-    static private Dictionary<string, string> dicAcronymToFullWorld = new Dictionary<string, string>();
-    static private Dictionary<string, string> dicFullWorldToAcronym = new Dictionary<string, string>();
+    static private Dictionary<string, string> dicFullWordToAcronym = new Dictionary<string, string>();
+    static private Dictionary<string, string> dicAcronymToFullWord = new Dictionary<string, string>();
 
     //当前的语言模式
     static string _szLanguage = "cs";
@@ -27,16 +27,16 @@ public class ExcelConfig
         }
     }
 
-    static bool _bAppedData = false;
-    public static bool bAppedData
+    static bool _bAppendData = false;
+    public static bool bAppendData
     {
         get
         {
-            return _bAppedData;
+            return _bAppendData;
         }
         set
         {
-            _bAppedData = value;
+            _bAppendData = value;
         }
     }
     
@@ -60,7 +60,7 @@ public class ExcelConfig
 
     static public bool isRegistedFilter(string szFilter)
     {
-        return dicAcronymToFullWorld.ContainsKey(szFilter) || dicFullWorldToAcronym.ContainsKey(szFilter);
+        return dicFullWordToAcronym.ContainsKey(szFilter) || dicAcronymToFullWord.ContainsKey(szFilter);
     }
    
     public static string CurrentExportType
@@ -133,20 +133,20 @@ public class ExcelConfig
                     return false;
                 }
 
-                string szAcr = szKeyAndAcronym[0];
-                string szWorld = szKeyAndAcronym[1];
-                if(exportTypeToRowId.ContainsKey(szAcr))
+                string szFullName = szKeyAndAcronym[0];
+                string szAcronym = szKeyAndAcronym[1];
+                if(exportTypeToColumn.ContainsKey(szFullName))
                 {
-                    Debugger.LogError(szCurrentFileName + "读取第一行配置失败,出现了重复配置的key:" + szAcr);
+                    Debugger.LogError(szCurrentFileName + "读取第一行配置失败,出现了重复配置的key:" + szFullName);
                     return false;
                 }
                 else
                 {
-                    rowIdToExportType.Add(i, szAcr);
-                    exportTypeToRowId.Add(szAcr, i);
-                    dicAcronymToFullWorld.Add(szAcr, szWorld);
-                    dicFullWorldToAcronym.Add(szWorld, szAcr);
-                    _pCurrentFilterObject.RegistFilter(szAcr, szWorld);
+                    columnToExportType.Add(i, szFullName);
+                    exportTypeToColumn.Add(szFullName, i);
+                    dicFullWordToAcronym.Add(szFullName, szAcronym);
+                    dicAcronymToFullWord.Add(szAcronym, szFullName);
+                    _pCurrentFilterObject.RegistFilter(szFullName, szAcronym);
                 }
             }
         }
@@ -158,10 +158,10 @@ public class ExcelConfig
     public static bool LoadConfig(NPOI.XSSF.UserModel.XSSFWorkbook pWorkbook, string szFileName)
     {
         szCurrentFileName = szFileName;
-        rowIdToExportType.Clear();
-        exportTypeToRowId.Clear();
-        dicAcronymToFullWorld.Clear();
-        dicFullWorldToAcronym.Clear();
+        columnToExportType.Clear();
+        exportTypeToColumn.Clear();
+        dicFullWordToAcronym.Clear();
+        dicAcronymToFullWord.Clear();
         _pCurrentFilterObject.Clear();
 
         NPOI.SS.UserModel.ISheet pSheet = pWorkbook.GetSheet("main");
@@ -199,14 +199,14 @@ public class ExcelConfig
         }
     }
 
-    static bool RegistTableToCurrentExport(int nRowId, string szExcelFileName,string szSheetName, string szClassName)
+    static bool RegistTableToCurrentExport(int nColumn, string szExcelFileName,string szSheetName, string szClassName)
     {
-       if( !rowIdToExportType.ContainsKey(nRowId))
+       if( !columnToExportType.ContainsKey(nColumn))
        {
        Console.WriteLine("读取文件" + szExcelFileName +"数据:" +szSheetName + " 并没有设置导出组,跳过该数据." );
            return true;
        }
-       string szExportType = rowIdToExportType[nRowId]; 
+       string szExportType = columnToExportType[nColumn]; 
      
        if(!_pCurrentFilterObject.IsExport(szExportType))
             return true;

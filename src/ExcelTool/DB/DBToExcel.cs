@@ -12,7 +12,7 @@ using NPOI.XSSF.UserModel;
 
 public class DBToExcel
 {
-    static XSSFWorkbook hssfworkbook;   
+    static XSSFWorkbook xssfWorkbook;   
 	public static  bool ExportToExcel(string szDBFile, string szTabelName,string szExcelFile)
 	{
         dbAccess pLastDB = DBManager.Instance.GetDB(m_nDBID);
@@ -39,22 +39,23 @@ public class DBToExcel
 
         while (reader.Read())
         {
-            int tableid = reader.GetInt32(0);
-            string dataType = reader.GetString(1);
+            int columnId = reader.GetInt32(0);
+            string fieldName = reader.GetString(1);
             string fieldType = reader.GetString(2);
 
-            CFiledType type = new CFiledType(tableid);
-            type.SetupFieldType(fieldType);
-            if(type.SetupFieldName(dataType))
+            CFiledType field = new CFiledType(columnId);
+            field.SetupFieldType(fieldType);
+            if(field.SetupFieldName(fieldName))
             {
-                listFields.Add(type);
+                listFields.Add(field);
+
             }
         }
         InitializeWorkbook();
-        ISheet sheet = hssfworkbook.CreateSheet(szTabelName);
+        ISheet sheet = xssfWorkbook.CreateSheet(szTabelName);
         try
         {
-            bool bRet  = WriteHead(sheet, listFields);
+            WriteHead(sheet, listFields);
             WriteData(sheet,szTabelName, listFields);
             ReSize(sheet, listFields);
             WriteToFile(szExcelFile);
@@ -70,7 +71,7 @@ public class DBToExcel
     static private void InitializeWorkbook()
     {
         //文档
-        hssfworkbook = new XSSFWorkbook();        
+        xssfWorkbook = new XSSFWorkbook();        
     }
 
     /// <summary>
@@ -80,7 +81,7 @@ public class DBToExcel
     static void WriteToFile(string szFileName)
     {
         FileStream file = new FileStream(szFileName, FileMode.Create);
-        hssfworkbook.Write(file);
+        xssfWorkbook.Write(file);
         file.Close();
     }
 
@@ -96,7 +97,6 @@ public class DBToExcel
         for (int i = 0; i < listFields.Count; ++i )
         {
             CFiledType type = listFields[i];
-            int nLine = type.m_nID + 1;
 
             header.CreateCell(i).SetCellValue(type.GetDataType());
             headerType.CreateCell(i).SetCellValue(type.GetDataType());
@@ -127,12 +127,10 @@ public class DBToExcel
     {
         if (pField.GetDataType() == "string")
         {
-            int kk = pField.m_nID;
             pRow.CreateCell(nCell).SetCellValue(pReader.GetString(pField.m_nID));
         }
         else if (string.Equals(pField.GetDataType(), "int", StringComparison.OrdinalIgnoreCase))
         {
-            int n = pField.m_nID;
             pRow.CreateCell(nCell).SetCellValue(pReader.GetInt32(pField.m_nID));
         }
     }

@@ -14,7 +14,7 @@ public partial class ExcelReader
 	protected string m_szPath;
 	protected string m_szTabelName;
 
-	protected XSSFWorkbook hssfworkbook;
+	protected XSSFWorkbook xssfWorkbook;
 
 	protected TableContainer m_pCurrentTable = null;
 
@@ -30,7 +30,7 @@ public partial class ExcelReader
         if (false == InitializeWorkbook(szExcelPath))
             return null;
 
-        if (false == ExcelConfig.LoadConfig(hssfworkbook, szExcelPath))
+        if (false == ExcelConfig.LoadConfig(xssfWorkbook, szExcelPath))
             return null;
 
         if (null == ExcelConfig.ListFinalExportSheet)
@@ -47,7 +47,7 @@ public partial class ExcelReader
             string szSheetName = pair.Key;
             string szTableName = pair.Value;
 
-            ISheet pSheet = hssfworkbook.GetSheet( szSheetName );
+            ISheet pSheet = xssfWorkbook.GetSheet( szSheetName );
             if ( null == pSheet )
             {
                 Debugger.LogError("LoadTableHead Error!" + "\n" + "导出文件" + szExcelPath+" \n配置中配置的表找不到:\n" + szSheetName);
@@ -84,7 +84,7 @@ public partial class ExcelReader
         {
             using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {                
-                hssfworkbook = new XSSFWorkbook(file);
+                xssfWorkbook = new XSSFWorkbook(file);
                 return true;
             }
         }
@@ -290,7 +290,7 @@ public partial class ExcelReader
 
 	public void Clear()
 	{
-		hssfworkbook.Close();
+		xssfWorkbook.Close();
 	}
 
 	private bool RegistKey(string szFieldName,string key,int nLine)

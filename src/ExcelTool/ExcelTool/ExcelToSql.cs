@@ -18,7 +18,7 @@ public class ExcelToSql : ExcelReader
     {
         InitializeWorkbook(szFileName);
         
-        if( false == ExcelConfig.LoadConfig(hssfworkbook,szFileName ) )
+        if( false == ExcelConfig.LoadConfig(xssfWorkbook,szFileName ) )
             return null;
 
         List<List<string>> listAllSql = new List<List<string>>();  
@@ -32,7 +32,7 @@ public class ExcelToSql : ExcelReader
             string szSheetName = pair.Key;
             string szTableName = pair.Value;
 
-            ISheet pSheet = hssfworkbook.GetSheet(szSheetName);
+            ISheet pSheet = xssfWorkbook.GetSheet(szSheetName);
             if ( null == pSheet )
             {
                 Debugger.LogError("在excel文件:\r\n" + szFileName + "\r\n没有找到表:" + szSheetName );
@@ -172,7 +172,7 @@ public class ExcelToSql : ExcelReader
     private bool CreateHeadSql()
     {
         FlushSql();
-        if( ExcelConfig.bAppedData )
+        if( ExcelConfig.bAppendData )
         {
             return true;
         }

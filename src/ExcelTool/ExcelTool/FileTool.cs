@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 internal class FileTool
 {
 
-    public static void DelectDir(string srcPath)
+    public static void DeleteDir(string srcPath)
     {
         try
         {
@@ -65,7 +65,7 @@ internal class FileTool
     {
         if (Directory.Exists(szDir))
         {
-            DelectDir(szDir);
+            DeleteDir(szDir);
         }
         Directory.CreateDirectory(szDir);
     }

@@ -26,15 +26,7 @@ public class ExcelToMysqlManager
 
     public static bool ExportToDB(List<string> listDir, string szHost, string szAccount, string szPassword, string szDbName, string szExportGroup, string szOutput,bool bAppend)
     {
-        string szConnect = "server=" + szHost + ";" +
-        "User Id=" + szAccount + ";" +
-        "password=" + szPassword + ";" +
-        "Database=" + szDbName + ";" +
-        "Charset = utf8;" +
-        "pooling=true;" +
-        "sslmode=none;";
-
-        ExcelConfig.bAppedData = bAppend;
+        ExcelConfig.bAppendData = bAppend;
         if (bAppend)
             Console.WriteLine("【注意】当前模式为附加数据模式。");
         ExcelConfig.SetupDBName(szDbName);
@@ -53,7 +45,8 @@ public class ExcelToMysqlManager
         File.WriteAllText(szOutput + szDbName + ".sql", sbAllSql.ToString());
        
         watch.Stop(); //停止代码运行时间
-        Console.WriteLine("消耗总时间(秒):" + ((double)watch.ElapsedMilliseconds * 0.001).ToString());
+        Console.WriteLine("消耗总时间(秒):" + (watch.ElapsedMilliseconds * 0.001)
+.ToString());
         DBManager.Instance.OnClose();
         return true;
     }

@@ -3,7 +3,7 @@ using System.Text;
 
 public class StringTool
 {
-    public static string GetUft8(string unicodeString)
+    public static string GetUtf8(string unicodeString)
     {
         UTF8Encoding utf8 = new UTF8Encoding();
         Byte[] encodedBytes = utf8.GetBytes(unicodeString);
@@ -16,7 +16,7 @@ public class StringTool
     /// </summary>
     ///   <param name="m_szName"></param>
     ///   <returns></returns>
-    public static bool CanUseFiledName(string m_szName)
+    public static bool CanUseFieldName(string m_szName)
     {
         if (m_szName.ToLower() == "limit"
             || m_szName.ToLower() == "desc"
