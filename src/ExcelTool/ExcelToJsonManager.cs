@@ -73,7 +73,8 @@ public class ExcelToJsonManager
                 }
             }
         }
-        catch (Exception e)
+        catch (Exception)
+
         {
             throw;
         }

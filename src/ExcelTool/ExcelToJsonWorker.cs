@@ -9,7 +9,6 @@ using System.Collections.Generic;
 public partial class ExcelToJsonWorker : ExcelReader
 {
     string _szExcelFileName = "";
-    private StringBuilder m_szAllSql = new StringBuilder();
     private StringBuilder m_szAllJson = new StringBuilder();
     private List<string> m_listRecords = new List<string>();
     // 唯一性判断
@@ -198,7 +197,7 @@ public partial class ExcelToJsonWorker : ExcelReader
                             return false;
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     Debugger.LogError("导出文件:" + _szExcelFileName + "表:" + m_pCurrentTable._szTableName + "第" + nLine + "行,字段" + pFieldType.m_szName + "失败");
                     return false;
@@ -231,7 +230,8 @@ public partial class ExcelToJsonWorker : ExcelReader
                         else
                         {
                             szRealData = FileTool.StripTabsAndNewlines(szRealData);
-                            szData.Append(string.Format("{0}", szRealData));
+                            szData.Append(szRealData);
+
                         }
                         break;
                     }

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 public class FilterObject
 {
-        Dictionary<string,string> listSheets= new Dictionary<string, string>();
-        Dictionary<string, RootFolderContainer> listExportClasses = new Dictionary<string, RootFolderContainer>();
+        Dictionary<string,string> dicSheets= new Dictionary<string, string>();
+        Dictionary<string, RootFolderContainer> dicExportClasses = new Dictionary<string, RootFolderContainer>();
 
         public string CurrentExportType
         {
@@ -44,32 +44,32 @@ public class FilterObject
 
         public void Clear()
         {
-            listSheets.Clear();
+            dicSheets.Clear();
         }
         /// <summary>
         /// 获取当前sheet
         /// </summary>
         internal Dictionary<string,string> AllSheet()
         {
-            return listSheets;
+            return dicSheets;
         }
 
         internal bool RegistSheet(string szExcelFileName,string szSheetName, string szClassName)
         {
-            if (listSheets.ContainsKey(szSheetName))
+            if (dicSheets.ContainsKey(szSheetName))
             {
                 Debugger.LogError("导出失败,配置中配置了重复的导出表:\r\n" + szExcelFileName + "\r\n" + szSheetName);
                 return false;
             }
-            listSheets.Add(szSheetName, szClassName);
+            dicSheets.Add(szSheetName, szClassName);
 
             RootFolderContainer pContainer = ExcelFinder.GetFileRoot(szExcelFileName);
 
 
 
-            if (listExportClasses.ContainsKey(szClassName))
+            if (dicExportClasses.ContainsKey(szClassName))
             {
-                RootFolderContainer pRepositoryRoot = listExportClasses[szClassName];
+                RootFolderContainer pRepositoryRoot = dicExportClasses[szClassName];
                 if (pRepositoryRoot == pContainer)
                 {
                     Debugger.LogError("导出失败,同一个根目录      " + pRepositoryRoot.RootDir + "\n中配置中配置了重复的导出表:" + "\r\n" + szExcelFileName + "\r\n" + szClassName);
@@ -78,14 +78,8 @@ public class FilterObject
                 Console.WriteLine("两个不同的目录中导出同一个类:" + szClassName +" 这在多目录配置的情况下是正常的。");
                return true;
             }
-            if (pContainer != null)
-            {
-                listExportClasses.Add(szClassName, pContainer);                
-            }
-            else
-            {
-                listExportClasses.Add(szClassName, null);
-            }
+            dicExportClasses.Add(szClassName, pContainer);
+
 
             return true;
         }

@@ -262,10 +262,10 @@ class Program
         List<string> list = new List<string>();
         list.Add(_Excelpath);
 
-        string excelpath1 = cmdParser.GetParamNoMsg("excelpath2");
-        if (excelpath1 != null && excelpath1.Length>0)
+        string excelpath2 = cmdParser.GetParamNoMsg("excelpath2");
+        if (excelpath2 != null && excelpath2.Length>0)
         {
-            string _Excelpath2 = Environment.CurrentDirectory + "\\" + excelpath1;
+            string _Excelpath2 = Environment.CurrentDirectory + "\\" + excelpath2;
             Console.WriteLine("Excel目录2：" + _Excelpath2);
             list.Add(_Excelpath2);
         }

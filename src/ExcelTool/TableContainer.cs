@@ -253,27 +253,27 @@ public class DataRecord
     private int m_nID;
     private int m_nLine;
     private CellData[] m_arrData;
-    private int m_nRows;
+    private int m_nFields;
 
 
-    public DataRecord(int nLine, int nRows)
+    public DataRecord(int nLine, int nFields)
     {
         m_nLine = nLine;
-        m_nRows = nRows;
-        if (nRows < 0)
+        m_nFields = nFields;
+        if (nFields < 0)
         {
             return;
         }
-        if (nRows > 200)
+        if (nFields > 200)
         {
             return;
         }
-        m_arrData = new CellData[nRows];
+        m_arrData = new CellData[nFields];
     }
 
     public bool AddCellData(int nColom, CellData pCellData)
     {
-        if (nColom < 0 || nColom >= m_nRows)
+        if (nColom < 0 || nColom >= m_nFields)
         {
             Debugger.LogError("AddCellData error! nColom error!");
             return false;
@@ -285,7 +285,7 @@ public class DataRecord
 
     public string GetField(int nColom)
     {
-        if (nColom < 0 || nColom >= m_nRows)
+        if (nColom < 0 || nColom >= m_nFields)
         {
             Debugger.LogError("GetField error! nColom error 超出了范围!");
             return "";

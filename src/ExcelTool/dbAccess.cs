@@ -41,9 +41,10 @@ public class dbAccess
     /// <summary>
     /// First it makes a connection to the data, then it opens the data
     /// </summary>
-    public void OpenDB(string p)
+    public void OpenDB(string szFile)
     {
-        connection = "URI=file:" + p;
+        connection = "URI=file:" + szFile;
+
         dbcon = new sqlite.reader.client.SqliteConnection(connection);
         dbcon.Open();
     }
@@ -63,8 +64,7 @@ public class dbAccess
     {
         System.Console.WriteLine("Create connection...");
         var con = new sqlite.reader.client.SqliteConnection();
-        var str = string.Format("Version=3,uri=file:{0}", fileName);
-        con.ConnectionString = str;
+        con.ConnectionString = string.Format("Version=3,uri=file:{0}", fileName);
         con.Open();
         return con;
     }
@@ -72,7 +72,7 @@ public class dbAccess
     public void Backup(sqlite.reader.client.SqliteConnection target, sqlite.reader.client.SqliteConnection src)
     {
         var backupOpt = sqlite.reader.Sqlite3.sqlite3_backup_init(target.GetDB, "main", src.GetDB, "main");
-        var b = sqlite.reader.Sqlite3.sqlite3_backup_step_new(backupOpt, -1);
+        sqlite.reader.Sqlite3.sqlite3_backup_step_new(backupOpt, -1);
         sqlite.reader.Sqlite3.sqlite3_backup_finish(backupOpt);
     }
 

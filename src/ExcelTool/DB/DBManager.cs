@@ -7,7 +7,6 @@ public class DBManager
 {
     public static readonly DBManager Instance = new DBManager();
     
-    private dbAccess m_config = null;
     private DBManager() { }
 
     public Dictionary<int,dbAccess> db_map = new Dictionary<int,dbAccess>();
@@ -71,8 +70,7 @@ public class DBManager
 
     public IDbConnection GetIDBConnection(int id)
     {
-        dbAccess connect;
-        connect = GetDB(id);
+        dbAccess connect = GetDB(id);
         if (null != connect)
         {
             return connect.GetDBConnection;
@@ -82,8 +80,7 @@ public class DBManager
 
 	public sqlite.reader.client.SqliteConnection GetSqliteConnection(int id)
 	{
-		dbAccess connect;
-		connect = GetDB(id);
+		dbAccess connect = GetDB(id);
 		if (null != connect)
 		{
 			return connect.GetDBConnection;
@@ -93,8 +90,7 @@ public class DBManager
 
     public IDbCommand GetDbCommand(int id)
     {
-        dbAccess connect;
-        connect = GetDB(id);
+        dbAccess connect = GetDB(id);
         if (null != connect)
         {
             return connect.GetDbCommand;
@@ -104,8 +100,7 @@ public class DBManager
 
 	public dbAccess GetConnect(int id)
 	{
-		dbAccess connect;
-		connect = GetDB(id);
+		dbAccess connect = GetDB(id);
 		if (null != connect)
 		{
 			return connect;
@@ -139,8 +134,7 @@ public class DBManager
             return 0;
         }
 
-		int fRet = this.DoSqlFast(pDB, query);
-		return fRet;
+		return this.DoSqlFast(pDB, query);
 	}
 
 	public string DBGetStr(int nDB, string sql)
@@ -184,11 +178,9 @@ public class DBManager
 	}
 	public int DoSqlFast(dbAccess pDB, List<string> query)
 	{
-        IDataReader reader = null;
 		try
 		{
-			int ret = pDB.BasicQueryFast(query);
-			return ret;
+			return pDB.BasicQueryFast(query);
         }
 		catch (Exception e)
 		{
@@ -347,8 +339,8 @@ public class DBManager
 
 	public List<int> DBGetIntArray(int db, string sql)
 	{
-		List<int> aAry = GetIntArray(db, sql);
-		return aAry;
+		return GetIntArray(db, sql);
+
 	}
 
     public List<int> GetIntArray(int db, string sql)

@@ -169,10 +169,11 @@ public partial class ExcelReader
 	{
 		foreach (CFiledType type in m_pCurrentTable.m_dicFieldContainer.Values)
 		{
-			ICell row = pRow.GetCell(type.m_nID);
-			if (row != null)
+			ICell pCell = pRow.GetCell(type.m_nID);
+			if (pCell != null)
 			{
-				string szFilter = row.ToString();
+				string szFilter = pCell.ToString();
+
 				if (!type.SetupFilterParams(szFilter))
 					return false;
 			}

@@ -21,8 +21,8 @@ public class ExcelToSql : ExcelReader
         if( false == ExcelConfig.LoadConfig(xssfWorkbook,szFileName ) )
             return null;
 
-        List<List<string>> listAllSql = new List<List<string>>();  
-        List<TableSqlCache> listTableSqlCache = new List<TableSqlCache>();
+        List<TableSqlCache>
+ listTableSqlCache = new List<TableSqlCache>();
 
         Dictionary<string, string> dicname = ExcelConfig.ListFinalExportSheet.AllSheet();
 
@@ -89,11 +89,11 @@ public class ExcelToSql : ExcelReader
             return true;
 
         m_szAllSql.Append("INSERT INTO " + QuoteIdentifier(ExcelConfig.szDBName) + "." + QuoteIdentifier(GetTableName(m_szTabelName)) + " VALUES (");
-        List<CFiledType> listFiled = m_pCurrentTable.FieldList;
+        List<CFiledType> listField = m_pCurrentTable.FieldList;
 
-        for (int i = 0; i < listFiled.Count;++i )
+        for (int i = 0; i < listField.Count;++i )
         {
-            CFiledType sField = listFiled[i];
+            CFiledType sField = listField[i];
 
             ICell cell = pRow.GetCell(sField.m_nID);
             string value = "";
@@ -147,7 +147,7 @@ public class ExcelToSql : ExcelReader
                     }
             }
 
-            if( i < listFiled.Count-1)
+            if( i < listField.Count-1)
                 m_szAllSql.Append(",");
 		}
         m_szAllSql.Append(");\n");
@@ -180,7 +180,7 @@ public class ExcelToSql : ExcelReader
 		m_szAllSql.Append("DROP TABLE IF EXISTS " + QuoteIdentifier(ExcelConfig.szDBName) + "." + QuoteIdentifier(szTableName) + ";" + "\n");
 		m_szAllSql.Append("CREATE TABLE " + QuoteIdentifier(ExcelConfig.szDBName) + "." + QuoteIdentifier(szTableName) + " (");
         
-        List<CFiledType> listFiled = m_pCurrentTable.FieldList;
+        List<CFiledType> listField = m_pCurrentTable.FieldList;
 
         CFiledType primaryType = m_pCurrentTable.GetOutKeyParam();
         if ( null == primaryType )
@@ -191,9 +191,9 @@ public class ExcelToSql : ExcelReader
 
 
 
-        for ( int i = 0; i <listFiled.Count; ++i)
+        for ( int i = 0; i <listField.Count; ++i)
         {
-            CFiledType sField = listFiled[i];
+            CFiledType sField = listField[i];
 
             m_szAllSql.Append(string.Format(@"{0} {1}({2})", QuoteIdentifier(sField.m_szName), sField.GetMysqlDataType(), sField.nDataLen));
             m_szAllSql.Append(",");

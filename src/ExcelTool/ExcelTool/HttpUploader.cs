@@ -60,22 +60,17 @@ public class HttpUploader
 		string szRet = HttpUploader.SendToServer("http://192.168.1.5:8188/WsGateWay/UpdateSqlite?", szData);
 		return szRet != "sendToServerError";
 	}
-	public static string Post(string Url, string jsonParas)
+	public static string Post(string url, string jsonParas)
 	{
-		string strURL = Url;
 		//创建一个HTTP请求   
-		HttpWebRequest request = (HttpWebRequest)WebRequest.Create(strURL);
+		HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 		//Post请求方式   
 		request.Method = "POST";
 		//内容类型  
 		request.ContentType = "application/x-www-form-urlencoded";
 
-		string paraUrlCoded = jsonParas;
-
-
-		byte[] payload;
 		//将Json字符串转化为字节   
-		payload = System.Text.Encoding.UTF8.GetBytes(paraUrlCoded);
+		byte[] payload = System.Text.Encoding.UTF8.GetBytes(jsonParas);
 		//设置请求的ContentLength    
 		request.ContentLength = payload.Length;
 		//发送请求，获得请求流 /  
@@ -87,8 +82,8 @@ public class HttpUploader
 		}
 		catch (Exception)
 		{
-			writer = null;
-			Console.Write("连接服务器失败!");
+			Console.Write
+("连接服务器失败!");
 			return "sendToServerError";
 		}
 

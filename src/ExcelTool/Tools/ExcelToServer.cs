@@ -24,7 +24,7 @@ public class ExcelToServer
     /// <summary>
     /// 把一个excel文件中每个导出表的sql发送到服务器, 并等待服务器处理完成
     /// </summary>
-    public static bool ExportToServer(string szFileName, string szIp, string szDbName, string szExportGroup)
+    public static bool ExportToServer(string szFileName, string szUrl, string szDbName, string szExportGroup)
     {
         ExcelConfig.SetupDBName(szDbName);
         ExcelConfig.SetupExportType(szExportGroup);
@@ -35,28 +35,28 @@ public class ExcelToServer
         foreach (TableSqlCache TB in listSql)
         {
             string szData = HttpUploader.EncodeBase64(Encoding.UTF8, string.Concat(TB.listSql));
-            if (SendToServer(szIp, "UpdateTable", TB.listSql.Count, szData) == "sendToServerError")
+            if (SendToServer(szUrl, "UpdateTable", TB.listSql.Count, szData) == "sendToServerError")
                 return false;
-            if (!WaitServerProcess(szIp, TB.szName))
+            if (!WaitServerProcess(szUrl, TB.szName))
                 return false;
         }
         return true;
     }
 
-    static string SendToServer(string szIp, string szCommand, int nNum,string szData)
+    static string SendToServer(string szUrl, string szCommand, int nNum,string szData)
     {
         string szPostData = string.Format("command={0}&num={1}&data={2}", szCommand, nNum, szData);
-        string re =  HttpUploader.SendToServer(szIp,szPostData);
-        return re;
+        return HttpUploader.SendToServer(szUrl,szPostData);
+
     }
 
-    static bool WaitServerProcess(string szIp, string szTableName)
+    static bool WaitServerProcess(string szUrl, string szTableName)
     {
         Debugger.WriteColorLine(ConsoleColor.Green, string.Format("\nWaitServerProcess({0}) :" ,szTableName));
         Console.Write("progress:");
         int top = Console.CursorTop;
         int left = Console.CursorLeft;
-        string szResult = SendToServer(szIp, "GetUpdateProgress", 0,szTableName );
+        string szResult = SendToServer(szUrl, "GetUpdateProgress", 0,szTableName );
         MicroDB.Instance.Reload(szResult);
         string err = MicroDB.Instance.GetValue("error");
         string currentStep = MicroDB.Instance.GetValue("currentStep");
@@ -75,7 +75,7 @@ public class ExcelToServer
         {
             Thread.Sleep(200);
 
-            szResult = SendToServer(szIp, "GetUpdateProgress", 0,szTableName);
+            szResult = SendToServer(szUrl, "GetUpdateProgress", 0,szTableName);
             MicroDB.Instance.Reload(szResult);
             err = MicroDB.Instance.GetValue("error");
             currentStep = MicroDB.Instance.GetValue("currentStep");
