@@ -90,8 +90,8 @@ public class ExcelToJsonManager
         foreach (KeyValuePair<string, RootFolderContainer> pair in ExcelFinder.m_dicFiles)
         {
             string szFileName = pair.Key;
-            ExcelToJsonWorker prepare = new ExcelToJsonWorker();
-            if (!prepare.CreateData(m_szTargetDir, szFileName, bSingleFile))
+            ExcelToJsonWorker pWorker = new ExcelToJsonWorker();
+            if (!pWorker.CreateData(m_szTargetDir, szFileName, bSingleFile))
                 return false;
         }
         if (bSingleFile)

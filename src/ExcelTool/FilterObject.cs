@@ -21,7 +21,7 @@ public class FilterObject
             }
         }
         
-        public bool IsExport(string szFilter)
+        public bool IsExportType(string szFilter)
         {
            return listFilter.Contains(szFilter);
         }
@@ -91,7 +91,7 @@ public class FilterObject
 
         internal void RegistFilter(string szKey, string szAcronym)
         {
-            if(IsExport(szKey))
+            if(IsExportType(szKey))
             {
                 listFilterTiny.Add(szAcronym);
             }

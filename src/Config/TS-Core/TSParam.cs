@@ -67,80 +67,80 @@ public class TSParam : BaseParam
     public override string CreateGetSetFunction()
     {
         string szFName =  StringTool.FixName(m_szName);
-        string type = "\tpublic "; 
+        string szGet = "\tpublic "; 
         switch (m_eType)
         {
             case E_DATA_TYPE.type_int_array:
                 {
-                    type += string.Format(" Get{0}():number[]{{\n", szFName);
+                    szGet += string.Format(" Get{0}():number[]{{\n", szFName);
                     break;
                 }
             case E_DATA_TYPE.type_float_array:
                 {
-                    type += string.Format(" Get{0}():number[]{{\n", szFName);
+                    szGet += string.Format(" Get{0}():number[]{{\n", szFName);
                     break;
                 }
             case E_DATA_TYPE.type_string_array:
                 {
-                    type += " Get" + szFName + "():" +GetStringType() +"[]{\n";
+                    szGet += " Get" + szFName + "():" +GetStringType() +"[]{\n";
                     break;
                 }
             case E_DATA_TYPE.type_bool:
                 {
-                    type += string.Format(" Get{0}():boolean{{\n", szFName);
+                    szGet += string.Format(" Get{0}():boolean{{\n", szFName);
                     break;
                 }
             case E_DATA_TYPE.type_int:
             case E_DATA_TYPE.type_long:
                 {
-                    type += string.Format(" Get{0}():number{{\n", szFName);
+                    szGet += string.Format(" Get{0}():number{{\n", szFName);
                     break;
                 }
             case E_DATA_TYPE.type_float:
                 {
-                    type += string.Format(" Get{0}():number{{\n", szFName);
+                    szGet += string.Format(" Get{0}():number{{\n", szFName);
                     break;
                 }
             default:
                 {
-                    type += string.Format(" Get{0}():string{{\n", szFName);
+                    szGet += string.Format(" Get{0}():string{{\n", szFName);
                     break;
                 }
         }
-        type += "\t\treturn this." + this.GetParamName() + ";\n";
-        type += "\t}\n";
+        szGet += "\t\treturn this." + this.GetParamName() + ";\n";
+        szGet += "\t}\n";
 
-        string set = string.Format("\tpublic Set{0}( value:{1} ){{\n", szFName, m_szLanguageType);
+        string szSet = string.Format("\tpublic Set{0}( value:{1} ){{\n", szFName, m_szLanguageType);
         switch (m_eType)
         {
             case E_DATA_TYPE.type_int_array:
                 {
-                    set += string.Format("\t\tthis.{0}=dbtool.GetIntArray(value, {1});\n", GetParamName(), m_nArrayNum);
+                    szSet += string.Format("\t\tthis.{0}=dbtool.GetIntArray(value, {1});\n", GetParamName(), m_nArrayNum);
                     break;
                 }
             case E_DATA_TYPE.type_float_array:
                 {
-                    set += string.Format("\t\tthis.{0}=dbtool.GetFloatArray(value, {1});\n", GetParamName(), m_nArrayNum);
+                    szSet += string.Format("\t\tthis.{0}=dbtool.GetFloatArray(value, {1});\n", GetParamName(), m_nArrayNum);
                     break;
                 }
             case E_DATA_TYPE.type_string_array:
                 {
-                    set += string.Format("\t\tthis.{0}=dbtool.GetStringArray(value, {1});\n", GetParamName(), m_nArrayNum);
+                    szSet += string.Format("\t\tthis.{0}=dbtool.GetStringArray(value, {1});\n", GetParamName(), m_nArrayNum);
                     break;
                 }
             case E_DATA_TYPE.type_float :
                 {
-                    set += string.Format("\t\tthis.{0}=value;\n ", GetParamName());
+                    szSet += string.Format("\t\tthis.{0}=value;\n ", GetParamName());
                     break;
                 }
             default:
                 {
-                    set += string.Format("\t\tthis.{0}=value;\n ", GetParamName());
+                    szSet += string.Format("\t\tthis.{0}=value;\n ", GetParamName());
                     break;
                 }
         }
-        set+="\t}\n";
+        szSet+="\t}\n";
 
-        return type + set;
+        return szGet + szSet;
     }
 }

@@ -208,7 +208,7 @@ public class ExcelConfig
        }
        string szExportType = columnToExportType[nColumn]; 
      
-       if(!_pCurrentFilterObject.IsExport(szExportType))
+       if(!_pCurrentFilterObject.IsExportType(szExportType))
             return true;
 
        return _pCurrentFilterObject.RegistSheet(szExcelFileName,szSheetName, szClassName);

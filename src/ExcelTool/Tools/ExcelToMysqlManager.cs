@@ -55,25 +55,25 @@ public class ExcelToMysqlManager
     {
         foreach (KeyValuePair<string, RootFolderContainer> kp in ExcelFinder.m_dicFiles)
         {
-            string szExlFileName = kp.Key;
+            string szExcelFileName = kp.Key;
 
-            ExcelToSql cgen = new ExcelToSql();
-            List<TableSqlCache> listSql = cgen.CreateSql(szExlFileName);
+            ExcelToSql pExcelToSql = new ExcelToSql();
+            List<TableSqlCache> listSql = pExcelToSql.CreateSql(szExcelFileName);
             if (listSql == null)
             {
-                Debugger.LogError("ExportAllFile error! fileName =" + szExlFileName);
+                Debugger.LogError("ExportAllFile error! fileName =" + szExcelFileName);
                 return false;
             }
             if (listSql.Count == 0)
                 continue;
-            foreach (TableSqlCache TB in listSql)
+            foreach (TableSqlCache pTableSql in listSql)
             {
-                if (saveToSql(TB.listSql) == 0)
+                if (saveToSql(pTableSql.listSql) == 0)
                 {
-                    Debugger.LogError("导出表错误:" + szExlFileName + "." + TB.szName);
+                    Debugger.LogError("导出表错误:" + szExcelFileName + "." + pTableSql.szName);
                     return false;
                 }
-                Console.WriteLine("导出表:" + szExlFileName + "." + TB.szName);
+                Console.WriteLine("导出表:" + szExcelFileName + "." + pTableSql.szName);
             }
         }
         return true;

@@ -32,12 +32,12 @@ public class ExcelToServer
         List<TableSqlCache> listSql = new ExcelToSql().CreateSql(szFileName);
         if (listSql == null)
             return false;
-        foreach (TableSqlCache TB in listSql)
+        foreach (TableSqlCache pTableSql in listSql)
         {
-            string szData = HttpUploader.EncodeBase64(Encoding.UTF8, string.Concat(TB.listSql));
-            if (SendToServer(szUrl, "UpdateTable", TB.listSql.Count, szData) == "sendToServerError")
+            string szData = HttpUploader.EncodeBase64(Encoding.UTF8, string.Concat(pTableSql.listSql));
+            if (SendToServer(szUrl, "UpdateTable", pTableSql.listSql.Count, szData) == "sendToServerError")
                 return false;
-            if (!WaitServerProcess(szUrl, TB.szName))
+            if (!WaitServerProcess(szUrl, pTableSql.szName))
                 return false;
         }
         return true;
