@@ -4,8 +4,8 @@ public class dbAccess
 {
     string connection;
     sqlite.reader.client.SqliteConnection dbcon;
-    System.Data.IDbCommand dbcmd;
-    System.Data.IDataReader reader;
+    IDbCommand dbcmd;
+    IDataReader reader;
 
     public IDbConnection GetIDBConnection
     {
@@ -22,7 +22,7 @@ public class dbAccess
         }
     }
 
-    public System.Data.IDbCommand GetDbCommand
+    public IDbCommand GetDbCommand
     {
         get
         {
@@ -30,7 +30,7 @@ public class dbAccess
         }
     }
 
-    public System.Data.IDataReader GetDataReader
+    public IDataReader GetDataReader
     {
         get
         {

@@ -11,7 +11,7 @@ public class TSCreater
     public static Dictionary<string, TSParam> m_dicAllKeyParam = new Dictionary<string, TSParam>();
     static List<TSParam> m_listParams = new List<TSParam>();
 
-    public static bool CreateJsonReaderCode(string szClassName, string szPath, System.Collections.Generic.List<CFiledType> listFieldType)
+    public static bool CreateJsonReaderCode(string szClassName, string szPath, List<CFiledType> listFieldType)
     {
         m_szClassName = StringTool.FixName(szClassName);
         m_listParams.Clear();
@@ -144,7 +144,7 @@ public class TSCreater
 
     }
 
-    internal static bool CreateMysqlReaderCode(string szClassName, string szPath, System.Collections.Generic.List<CFiledType> listFieldType)
+    internal static bool CreateMysqlReaderCode(string szClassName, string szPath, List<CFiledType> listFieldType)
     {
         m_szClassName = szClassName;
         m_listParams.Clear();

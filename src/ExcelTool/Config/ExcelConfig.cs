@@ -80,7 +80,7 @@ public class ExcelConfig
     }
     static bool readExportContent(NPOI.SS.UserModel.IRow pRow)
     {
-        System.Collections.Generic.List<NPOI.SS.UserModel.ICell> listContent = pRow.Cells;
+        List<NPOI.SS.UserModel.ICell> listContent = pRow.Cells;
 
          if (listContent.Count < 4)
             return true;
@@ -110,7 +110,7 @@ public class ExcelConfig
 
     static bool readExportHead(NPOI.SS.UserModel.IRow pRow)
     {
-        System.Collections.Generic.List<NPOI.SS.UserModel.ICell> listHead = pRow.Cells;
+        List<NPOI.SS.UserModel.ICell> listHead = pRow.Cells;
         if (listHead == null || listHead.Count < 1)
         {
             Debugger.LogError(szCurrentFileName + "第一行用于配置导出类型名称 例如[server]");
