@@ -111,7 +111,6 @@ namespace " + RunningData.ConfigNameSpace + @"
             JSONUtil.SaveData(""" + m_szClassName + @""", sb.ToString());;
         }";
         return szBody;
-
     }
 
     protected String CreateLuaTable()

@@ -120,7 +120,6 @@ public class CSCreater
         szData += CreateFieldReader();
         szData += CreateReaderFunction();
 
-
         szData += CreateGetData();
         szData += CreateGetSql();
 

@@ -33,7 +33,6 @@ public class CSManagerCreater
         string szData = CreateGetReader();
 
         szData += CreateLoadTabels();
-
         szData += CreateGetFunctions();
         return szData;
     }

@@ -239,7 +239,6 @@ public class JavaCreater
             if (i < m_listParams.Count - 1)
                 szSep = ",";
             szData += pParam.CreateSaveSqlFunction(szSep);
-
         }
 
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)

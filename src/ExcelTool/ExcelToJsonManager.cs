@@ -74,7 +74,6 @@ public class ExcelToJsonManager
             }
         }
         catch (Exception)
-
         {
             throw;
         }

@@ -231,7 +231,6 @@ public partial class ExcelToJsonWorker : ExcelReader
                         {
                             szRealData = FileTool.StripTabsAndNewlines(szRealData);
                             szData.Append(szRealData);
-
                         }
                         break;
                     }

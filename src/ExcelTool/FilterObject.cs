@@ -80,7 +80,6 @@ public class FilterObject
             }
             dicExportClasses.Add(szClassName, pContainer);
 
-
             return true;
         }
 

@@ -643,7 +643,6 @@ public class TableLib
     internal List<string> GetClasses()
     {
         return new List<string>(m_dicTabels.Keys);
-
     }
 
 }

@@ -44,7 +44,6 @@ public class dbAccess
     public void OpenDB(string szFile)
     {
         connection = "URI=file:" + szFile;
-
         dbcon = new sqlite.reader.client.SqliteConnection(connection);
         dbcon.Open();
     }

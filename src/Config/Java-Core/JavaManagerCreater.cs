@@ -40,7 +40,6 @@ public class JavaManagerCreater
     {
         string szData = "package " + m_szPackageName + ";\n";
 
-
         szData += "import java.sql.Connection;\r\nimport com.sea.base.dbpool.DBPool;\r\nimport com.sea.dao.tool.dbtool;\r\n/*******自动生成代码,请不要手动修改.  by norvitix *******/\r\n\r\n";
         //class
         szData += "public class " + m_szClassName + "\n";

@@ -59,7 +59,6 @@ public class BaseTsEngine
         return "}";
     }
 
-
     private bool SaveDataFile(string szFileName, string szData)
     {
         File.WriteAllText(szFileName, szData, Encoding.Default);

@@ -141,7 +141,6 @@ public class TSCreater
         szReadProc += "\r\n            if("+m_szClassName+ ".m_dicValues.ContainsKey(key))\r\n                return false;\r\n            " + m_szClassName + ".m_dicValues.Add(key, pData);\r\n        }\r\n        return true;\r\n    }";
         return szReadProc;
 
-
     }
 
     internal static bool CreateMysqlReaderCode(string szClassName, string szPath, List<CFiledType> listFieldType)

@@ -340,7 +340,6 @@ public class DBManager
 	public List<int> DBGetIntArray(int db, string sql)
 	{
 		return GetIntArray(db, sql);
-
 	}
 
     public List<int> GetIntArray(int db, string sql)

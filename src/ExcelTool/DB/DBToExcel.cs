@@ -48,7 +48,6 @@ public class DBToExcel
             if(field.SetupFieldName(fieldName))
             {
                 listFields.Add(field);
-
             }
         }
         InitializeWorkbook();

@@ -173,7 +173,6 @@ public partial class ExcelReader
 			if (pCell != null)
 			{
 				string szFilter = pCell.ToString();
-
 				if (!type.SetupFilterParams(szFilter))
 					return false;
 			}

@@ -21,8 +21,7 @@ public class ExcelToSql : ExcelReader
         if( false == ExcelConfig.LoadConfig(xssfWorkbook,szFileName ) )
             return null;
 
-        List<TableSqlCache>
- listTableSqlCache = new List<TableSqlCache>();
+        List<TableSqlCache> listTableSqlCache = new List<TableSqlCache>();
 
         Dictionary<string, string> dicname = ExcelConfig.ListFinalExportSheet.AllSheet();
 

@@ -82,8 +82,7 @@ public class HttpUploader
 		}
 		catch (Exception)
 		{
-			Console.Write
-("连接服务器失败!");
+			Console.Write("连接服务器失败!");
 			return "sendToServerError";
 		}
 

@@ -45,8 +45,7 @@ public class ExcelToMysqlManager
         File.WriteAllText(szOutput + szDbName + ".sql", sbAllSql.ToString());
        
         watch.Stop(); //停止代码运行时间
-        Console.WriteLine("消耗总时间(秒):" + (watch.ElapsedMilliseconds * 0.001)
-.ToString());
+        Console.WriteLine("消耗总时间(秒):" + (watch.ElapsedMilliseconds * 0.001).ToString());
         DBManager.Instance.OnClose();
         return true;
     }

@@ -47,7 +47,6 @@ public class ExcelToServer
     {
         string szPostData = string.Format("command={0}&num={1}&data={2}", szCommand, nNum, szData);
         return HttpUploader.SendToServer(szUrl,szPostData);
-
     }
 
     static bool WaitServerProcess(string szUrl, string szTableName)
