@@ -307,6 +307,7 @@ public class BaseParam
                 szCall += "\r\n                sb.Append(pItem.Get" + szName + "());";
                 break;
             case E_DATA_TYPE.type_int:
+            case E_DATA_TYPE.type_long:
                 szCall += "\r\n                sb.Append(pItem.Get" + szName + "());";
                 break;
             case E_DATA_TYPE.type_float:

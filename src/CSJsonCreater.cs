@@ -129,7 +129,7 @@ namespace " + RunningData.ConfigNameSpace + @"
                 sb.Append(""[""); ";
 
 
-        if (this.m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
+        if (this.m_pKeyParam.m_eType == E_DATA_TYPE.type_int || this.m_pKeyParam.m_eType == E_DATA_TYPE.type_long)
         {
             szCreateTable += @"
                 sb.Append(pItem." + this.m_pKeyParam.GetFunctionName() + ");";

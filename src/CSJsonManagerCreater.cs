@@ -49,7 +49,7 @@ public class CSJsonManagerCreater
             if (pParam.m_eType == E_DATA_TYPE.type_int)
                 szFunction += string.Format("\tpublic static {0} Get{0}(int nID)\n", szTable);
             else
-                szFunction += string.Format("\tpublic static {0} Get{0}(string nID)\n", szTable);
+                szFunction += string.Format("\tpublic static {0} Get{0}({1} nID)\n", szTable, pParam.m_szLanguageType);
             szFunction += "\t{\n";
             szFunction += string.Format("\t\treturn  {0}.GetData(nID);\n", szTable);
             szFunction += "\t}\n";

@@ -32,6 +32,6 @@ public partial class CSParam : BaseParam
             return string.Format("\t\t\t\tpData.Set{0}(pReader.GetFloat({1}));\r\n", szFunctionName, nColom);
         }
         else
-            return string.Format("\t\t\t\tpData.Set{0}(pReader.getString({1}));\r\n", szFunctionName, nColom);
+            return string.Format("\t\t\t\tpData.Set{0}(pReader.GetString({1}));\r\n", szFunctionName, nColom);
     }
 }

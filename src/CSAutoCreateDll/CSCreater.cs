@@ -198,6 +198,10 @@ public class CSCreater
         {
             szData += "\t\t\t\tint key = pReader.GetInt32(" + m_pKeyParam.nColom + ");";
         }
+        else if (m_pKeyParam.m_szLanguageType == "long")
+        {
+            szData += "\t\t\t\tlong key = pReader.GetInt64(" + m_pKeyParam.nColom + ");";
+        }
         else
         {
             szData += "\t\t\t\tstring key = pReader.GetString(" + m_pKeyParam.nColom + ");";
@@ -213,7 +217,7 @@ public class CSCreater
         if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
             szFunction = string.Format("\t\tpublic static {0} GetData(int nKey)\r\n", m_szClassName);
         else
-            szFunction = string.Format("\t\tpublic static {0} GetData(string nKey)\r\n", m_szClassName);
+            szFunction = string.Format("\t\tpublic static {0} GetData({1} nKey)\r\n", m_szClassName, m_pKeyParam.m_szLanguageType);
 
 
         szFunction += "          {\r\n           if (m_dicValues.ContainsKey(nKey))\r\n               return m_dicValues[nKey];\r\n               return null;\r\n         }\r\n";

@@ -49,7 +49,7 @@ public class CSManagerCreater
             if (pKeyParam.m_eType == E_DATA_TYPE.type_int)
                 szData += string.Format("\tpublic static {0} Get{0}(int nID)\n", pTable);
             else
-                szData += string.Format("\tpublic static {0} Get{0}(string nID)\n", pTable);
+                szData += string.Format("\tpublic static {0} Get{0}({1} nID)\n", pTable, pKeyParam.m_szLanguageType);
 
             szData += "\t{\n";
             szData += string.Format("\t\treturn  {0}.GetData(nID);\n", pTable);

@@ -129,7 +129,7 @@ public class TSCreater
             szReadProc += cParam.CreateSetData();
         }
 
-        if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
+        if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int || m_pKeyParam.m_eType == E_DATA_TYPE.type_long)
         {
             szReadProc += "\t\t\tvar key = pReader.GetInt32(" + m_pKeyParam.nColom + ");";
         }
@@ -179,7 +179,7 @@ public class TSCreater
     {
         string returnvalue;
         // funs
-        if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int)
+        if (m_pKeyParam.m_eType == E_DATA_TYPE.type_int || m_pKeyParam.m_eType == E_DATA_TYPE.type_long)
             returnvalue = string.Format("\n\tpublic static GetData(nKey:number):{0}\n", m_szClassName);
         else
             returnvalue = string.Format("\tpublic static GetData( nKey:string):{0} \n", m_szClassName);
