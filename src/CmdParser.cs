@@ -39,7 +39,7 @@ public class CmdParser
         String szCmd = "";
         for (int i = 0; i < args.Length; i++)
         {
-            szCmd += args[i];
+            szCmd += (i > 0 ? " " : "") + args[i];
         }
         String[] szArr = szCmd.Split(',');
 
@@ -51,7 +51,7 @@ public class CmdParser
                 ShowErrorReturn("参数格式错误,参数必须是k-v格式,目前是:" + item);
                 return false;
             }
-            data.Add(kv[0].Trim(), kv[1].Trim());
+            data[kv[0].Trim()] = kv[1].Trim();
         }
 
         if (!data.ContainsKey("cmd"))

@@ -186,10 +186,10 @@ public partial class ExcelToJsonWorker : ExcelReader
                         if (pFieldType.m_szType == "int")
                             szRealData = pCell.NumericCellValue.ToString();
                         else
-                            szRealData = GetFormulaResult(pCell).Replace("\"", "\\\"");
+                            szRealData = GetFormulaResult(pCell).Replace("\\", "\\\\").Replace("\"", "\\\"");
                     }
                     else
-                        szRealData = pCell.ToString().Replace("\"", "\\\"");
+                        szRealData = pCell.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"");
 
                     if (pFieldType.IsPrimary())
                     {

@@ -259,7 +259,6 @@ public class DataRecord
     public DataRecord(int nLine, int nFields)
     {
         m_nLine = nLine;
-        m_nFields = nFields;
         if (nFields < 0)
         {
             return;
@@ -268,6 +267,7 @@ public class DataRecord
         {
             return;
         }
+        m_nFields = nFields;
         m_arrData = new CellData[nFields];
     }
 
@@ -633,7 +633,7 @@ public class TableLib
             m_dicTabels.Add(szClassName, pTable);
         }
 
-        if (!pTable.RegistFile(szPath, szClassName))
+        if (!pTable.RegistFile(szPath, szSheetName))
         {
             return null;
         }

@@ -135,9 +135,9 @@ public class ExcelConfig
 
                 string szFullName = szKeyAndAcronym[0];
                 string szAcronym = szKeyAndAcronym[1];
-                if(exportTypeToColumn.ContainsKey(szFullName))
+                if(exportTypeToColumn.ContainsKey(szFullName) || dicAcronymToFullWord.ContainsKey(szAcronym))
                 {
-                    Debugger.LogError(szCurrentFileName + "读取第一行配置失败,出现了重复配置的key:" + szFullName);
+                    Debugger.LogError(szCurrentFileName + "读取第一行配置失败,出现了重复配置的key:" + szKey);
                     return false;
                 }
                 else

@@ -39,7 +39,7 @@ public class PropertyReader
         }
 
         string szDataAll = File.ReadAllText(szFilePath);
-        string[] szaryRow = szDataAll.Split(new string[] { "\r\n"}, System.StringSplitOptions.None );
+        string[] szaryRow = szDataAll.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None );
 
         for(int i = 0;i<szaryRow.Length;i++)
         {
