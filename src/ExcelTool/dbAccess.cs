@@ -118,6 +118,8 @@ public class dbAccess
         {
             try
             {
+                if (dbcmd != null)
+                    dbcmd.Dispose();
                 dbcmd = dbcon.CreateCommand();
                 dbcmd.CommandText = query[i];
                 dbcmd.ExecuteNonQuery();
@@ -133,6 +135,7 @@ public class dbAccess
 
                 }
                 System.IO.File.WriteAllText("error.log", sb.ToString(), System.Text.Encoding.Default);
+                transaction.Rollback();
                 return 0;
             }
             i++;
